@@ -1,0 +1,160 @@
+using System;
+using System.Windows.Forms;
+using Hydrobase;
+using System.Data;
+
+namespace Hydrobase
+{
+    /// <summary>
+    /// Class for all core's internal event handlers.Developers should not use
+    /// this class ,as developmnet prosess may vary in the future
+    /// </summary>
+    public static class defaultinternaleventhandlers
+    {
+        public static void datagridviewDataErr(object sender, DataGridViewDataErrorEventArgs ev)
+        {
+            try
+            {
+                MessageBox.Show(ev.Exception.Message);
+            }
+            catch (Exception ev1)
+            {
+                BaseClass.errorhandling(ev1);
+            }
+        }
+
+        public static void dataTableRowChanged(object sender, DataRowChangeEventArgs ev)
+        {
+            try
+            {
+                if ((ev.Action == DataRowAction.Add) || (ev.Action == DataRowAction.ChangeOriginal))
+                {
+                    if (ev.Row != null)
+                    {
+                        object[] Arr = ev.Row.ItemArray;
+                        if (ev.Row.Table.Columns.Count <= ev.Row.ItemArray.Length)
+                        {
+                            for (int ki = 0; ki < Arr.Length; ki++)
+                            {
+                                if (Arr[ki] == null)
+                                {
+                                    Arr[ki] = "-";
+                                }
+                                else if (Convert.ToString(Arr[ki]) == string.Empty)
+                                {
+                                    Arr[ki] = "-";
+                                }
+                                else if (Convert.ToString(Arr[ki]) == " ")
+                                {
+                                    Arr[ki] = "-";
+                                }
+                            }
+                            if (Arr != null)
+                            {
+                                ev.Row.ItemArray = Arr;
+                            }
+                        }
+                    }
+
+
+
+                }
+            }
+            catch (Exception ex)
+            {
+                BaseClass.errorhandling(ex);
+            }
+        }
+
+        public static void newRecordadded(object sender, DataTableNewRowEventArgs ev)
+        {
+            try
+            {
+                bool ecount3 = false;
+                bool no_end_col = false;
+
+                if ((ev.Row.Table != null) || (ev.Row.Table.DataSet != null))
+                {
+                    DataTable vtable = ev.Row.Table;
+                    DataSet vset = ev.Row.Table.DataSet;
+                    object[] Arr = ev.Row.ItemArray;
+                    DataRowCollection vrow = vtable.Rows;
+                    if ((hydrobaseADO.GetPrimaryIndexes(vtable) != null) || (vrow != null))
+                    {
+                        bool[] pr_count = new bool[vtable.PrimaryKey.Length];
+                        bool[] pr_end=new bool[vtable.PrimaryKey.Length];
+                        for (int crp = 0; crp < pr_count.Length; crp++)
+                        {
+                            pr_count[crp] = false;
+                            pr_end[crp] = false;
+
+                        }
+                        foreach (DataColumn cl in vtable.PrimaryKey)
+                        {
+                            for (int corow = 0; corow < vrow.Count; corow++)
+                            {
+                                if (vrow[corow].ItemArray[cl.Ordinal].Equals(Arr[cl.Ordinal]))
+                                {
+                                    pr_count[cl.Ordinal] = true;
+                                }
+                            }
+                        }
+                        for (int o = 0; o < pr_count.Length; o++)
+                        {
+                            if (pr_count[o])
+                            {
+                                ecount3 = true;
+                            }
+                        }
+                        if (!ecount3)
+                        {
+                            foreach (DataColumn cl in vtable.PrimaryKey)
+                            {
+                                if ((Arr[cl.Ordinal] != null) ||
+                                    (Convert.ToString(Arr[cl.Ordinal]) != string.Empty))
+                                {
+                                   pr_end[cl.Ordinal]=true;
+                                 
+                                }
+                               
+                            }
+
+                            for (int crp = 0; crp < pr_end.Length; crp++)
+                            {
+                                if (pr_end[crp])
+                                {
+                                    no_end_col = true;
+                                }
+
+                            }
+
+                            if (no_end_col)
+                            {
+                                object[] otheros = ev.Row.ItemArray;
+                                if (Arr != null)
+                                {
+                                    for (int p = 0; p < otheros.Length; p++)
+                                    {
+
+                                        if (otheros[p] == null)
+                                            otheros[p] = "-";
+
+                                        else if ((Convert.ToString(otheros[p]) == null) || (Convert.ToString(otheros[p]) == string.Empty))
+                                            otheros[p] = "-";
+                                    }
+                                    ev.Row.ItemArray = Arr;
+                                    vtable.Rows.Add(ev.Row);
+                                }
+                            }
+                        }
+                    }
+                }
+            }
+            catch (Exception ex)
+            {
+               BaseClass.errorhandling(ex);
+            }
+        }
+
+    }
+}
