@@ -540,7 +540,7 @@ namespace TheDarkOwlLogger
                     // The edited array is assigned back to ItemArray, because changing the copy
                     // returned by ItemArray does not change the row itself.
                     contSet.Tables[0].Rows[0].ItemArray = row;
-                    hbADO.SaveTable(contSet, Path.GetDirectoryName(Assembly.GetExecutingAssembly().CodeBase).Replace("file:\\", "") + @"\" + contactfile);
+                    hbADO.SaveTable(contSet, Path.GetDirectoryName(Assembly.GetExecutingAssembly().CodeBase).Replace("file:\\", "") + @"\" + contactfile, 0, "  ");
                     LoadContactSettings();
                 }
             }

@@ -924,10 +924,9 @@ namespace Hydrobase
                     tDtsData.Tables[Tableindex].TableName = recordtag;
                     tDtsData.DataSetName = tabletag;
                     System.Data.DataView dataView = new System.Data.DataView(tDtsData.Tables[Tableindex]);
-                    // The sort string is the column name followed by the enum member's name. For
-                    // example, Qty with a member named ASC gives "Qty ASC", so the member names
-                    // must be valid DataView sort directions.
-                    dataView.Sort = sortCollumn + " " + SortType.ToString();
+                    // The sort string is the column name followed by ASC or DESC, for example Qty
+                    // with Ascending gives "Qty ASC".
+                    dataView.Sort = sortCollumn + (SortType == enumSortType.Descending ? " DESC" : " ASC");
                     System.Data.DataSet dataSet = new System.Data.DataSet(tabletag);
                     // The sorted rows are copied into a separate data set, so only the order
                     // written to the file changes. tDtsData itself is not re-sorted before it is
@@ -981,7 +980,7 @@ namespace Hydrobase
                     tDtsData.Tables[Tableindex].TableName = recordtag;
                     tDtsData.DataSetName = tabletag;
                     System.Data.DataView dataView = new System.Data.DataView(tDtsData.Tables[Tableindex]);
-                    dataView.Sort = sortCollumn + " " + SortType.ToString();
+                    dataView.Sort = sortCollumn + (SortType == enumSortType.Descending ? " DESC" : " ASC");
                     System.Data.DataSet dataSet = new System.Data.DataSet(tabletag);
                     dataSet.Tables.Add(dataView.ToTable(recordtag));
                     dataSet.Tables[0].WriteXml(xmlWriter);
