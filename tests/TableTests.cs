@@ -155,6 +155,42 @@ public class TableTests
     }
 
     [Fact]
+    public void SearchWritesItsResultFileBesideTheLibraryAndFillsAGrid()
+    {
+        hydrobaseADO ado = new hydrobaseADO();
+        string path = CreateRivers(ado);
+        string library = Path.GetDirectoryName(typeof(hydrobaseADO).Assembly.Location);
+        using (Form form = new Form())
+        {
+            DataGridView grid = new DataGridView();
+            form.Controls.Add(grid);
+            form.Show();
+
+            DataSet set = new DataSet();
+            ado.AttachDataBaseinDataSet(set, path);
+            string result = ado.Search(set, "sea", "Black", "rivers", grid, new DataSet(), 0);
+            Assert.Equal(library + "\\" + System.Environment.UserName + "\\tmp\\rivers__sea apotelesmata.xml", result);
+            Assert.True(File.Exists(result));
+            Assert.Equal(new[] { "Danube", "Dnieper" }, GridValues(grid, "river_name"));
+
+            set = new DataSet();
+            ado.AttachDataBaseinDataSet(set, path);
+            ado.SeatchStartsWith(set, "river_name", "Dn", "rivers", grid, new DataSet(), 0);
+            Assert.Equal(new[] { "Dnieper" }, GridValues(grid, "river_name"));
+
+            set = new DataSet();
+            ado.AttachDataBaseinDataSet(set, path);
+            ado.SeatchEndsWith(set, "river_name", "le", "rivers", grid, new DataSet(), 0);
+            Assert.Equal(new[] { "Nile" }, GridValues(grid, "river_name"));
+        }
+    }
+
+    static string[] GridValues(DataGridView grid, string column)
+    {
+        return grid.Rows.Cast<DataGridViewRow>().Where(r => !r.IsNewRow).Select(r => (string)r.Cells[column].Value).ToArray();
+    }
+
+    [Fact]
     public void TableIsShownInADataGridViewAndRemoved()
     {
         hydrobaseADO ado = new hydrobaseADO();

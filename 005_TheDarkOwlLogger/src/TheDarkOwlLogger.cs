@@ -242,19 +242,19 @@ namespace TheDarkOwlLogger
                 hbADO = new hydrobaseADO();
                 DataSet contSet = new DataSet();
 
-                // CodeBase is a file URI; taking its directory and stripping "file:\" turns it
-                // into a local folder path. The same expression is used for every file this class
+                // The assembly's Location is a local path; its directory is the library's
+                // folder. The same expression is used for every file this class
                 // touches, so all of them live beside the logger's assembly.
-                if (!System.IO.File.Exists(Path.GetDirectoryName(Assembly.GetExecutingAssembly().CodeBase).Replace("file:\\", "") + @"\" +
+                if (!System.IO.File.Exists(Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location) + @"\" +
                                            contactfile))
                 {
                     // Creates an empty two-column contact table (Name, Email) on first run, so the
                     // attach below always has a file to read.
                     hbADO.TableCreation(
-                        Path.GetDirectoryName(Assembly.GetExecutingAssembly().CodeBase).Replace("file:\\", "") + @"\" +
+                        Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location) + @"\" +
                         contactfile, ContactDetails, "  ");
                 }
-                hbADO.AttachDataBaseinDataSet(contSet, Path.GetDirectoryName(Assembly.GetExecutingAssembly().CodeBase).Replace("file:\\", "") + @"\" + contactfile);
+                hbADO.AttachDataBaseinDataSet(contSet, Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location) + @"\" + contactfile);
 
                 if (contSet != null && contSet.Tables.Count > 0 && contSet.Tables[0] != null && contSet.Tables[0].Columns != null)
                 {
@@ -293,9 +293,9 @@ namespace TheDarkOwlLogger
         {
             try
             {
-                if (Directory.Exists(Path.GetDirectoryName(Assembly.GetExecutingAssembly().CodeBase).Replace("file:\\", "") + @"\" + ErrorFolder) == false)
+                if (Directory.Exists(Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location) + @"\" + ErrorFolder) == false)
                 {
-                    Directory.CreateDirectory(Path.GetDirectoryName(Assembly.GetExecutingAssembly().CodeBase).Replace("file:\\", "") + @"\" + ErrorFolder);
+                    Directory.CreateDirectory(Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location) + @"\" + ErrorFolder);
                 }
             }
             catch (Exception ex) { reportbug(ex); }
@@ -319,7 +319,7 @@ namespace TheDarkOwlLogger
                     // This builds the file name from the static Applicationame, not from the
                     // applicationname parameter, so the name set by the constructor decides which
                     // file is read.
-                    hbADO.AttachDataBaseinDataSet(ds, Path.GetDirectoryName(Assembly.GetExecutingAssembly().CodeBase).Replace("file:\\", "") + @"\" + Applicationame + configfile);
+                    hbADO.AttachDataBaseinDataSet(ds, Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location) + @"\" + Applicationame + configfile);
                     if (pUseGeneralcontactInfo == false)
                     {
                         DataRowCollection rCollection = ds.Tables[0].Rows;
@@ -356,11 +356,11 @@ namespace TheDarkOwlLogger
                     else
                     {
                         DataSet contSet = new DataSet();
-                        if (!System.IO.File.Exists(Path.GetDirectoryName(Assembly.GetExecutingAssembly().CodeBase).Replace("file:\\", "") + @"\" + contactfile))
+                        if (!System.IO.File.Exists(Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location) + @"\" + contactfile))
                         {
-                            hbADO.TableCreation(Path.GetDirectoryName(Assembly.GetExecutingAssembly().CodeBase).Replace("file:\\", "") + @"\" + contactfile, ContactDetails, "  ");
+                            hbADO.TableCreation(Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location) + @"\" + contactfile, ContactDetails, "  ");
                         }
-                        hbADO.AttachDataBaseinDataSet(contSet, Path.GetDirectoryName(Assembly.GetExecutingAssembly().CodeBase).Replace("file:\\", "") + @"\" + contactfile);
+                        hbADO.AttachDataBaseinDataSet(contSet, Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location) + @"\" + contactfile);
                         
                         // This branch reads the same row as the one above but leaves out
                         // mailaddress_from. LoadContactSettings then sets the sender's address and
@@ -394,7 +394,7 @@ namespace TheDarkOwlLogger
                 else
                 {
                     hbADO = new hydrobaseADO();
-                    hbADO.AttachDataBaseinDataSet(ds, Path.GetDirectoryName(Assembly.GetExecutingAssembly().CodeBase).Replace("file:\\", "") + @"\" + General_configfile);
+                    hbADO.AttachDataBaseinDataSet(ds, Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location) + @"\" + General_configfile);
                     if (pUseGeneralcontactInfo == false)
                     {
                         // Searches the central file for the row whose application column equals
@@ -427,9 +427,9 @@ namespace TheDarkOwlLogger
                     }
                     else
                     {
-                        if (!System.IO.File.Exists(Path.GetDirectoryName(Assembly.GetExecutingAssembly().CodeBase).Replace("file:\\", "") + @"\" + contactfile))
+                        if (!System.IO.File.Exists(Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location) + @"\" + contactfile))
                         {
-                            hbADO.TableCreation(Path.GetDirectoryName(Assembly.GetExecutingAssembly().CodeBase).Replace("file:\\", "") + @"\" + contactfile, ContactDetails, "  ");
+                            hbADO.TableCreation(Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location) + @"\" + contactfile, ContactDetails, "  ");
                         }
                         LoadContactSettings();
                     }
@@ -437,14 +437,14 @@ namespace TheDarkOwlLogger
                     // and the recipient, user name, password, server and port are overwritten with
                     // whatever this second search finds. The sender's address set earlier is left
                     // as it is.
-                    hbADO.AttachDataBaseinDataSet(ds, Path.GetDirectoryName(Assembly.GetExecutingAssembly().CodeBase).Replace("file:\\", "") + @"\" + General_configfile);
+                    hbADO.AttachDataBaseinDataSet(ds, Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location) + @"\" + General_configfile);
                     DataSet dss = new DataSet();
                     if (ds != null)
                     {
                         if (applicationname != null)
                         {
                             ds = new DataSet();
-                            hbADO.AttachDataBaseinDataSet(ds, Path.GetDirectoryName(Assembly.GetExecutingAssembly().CodeBase).Replace("file:\\", "") + @"\" + General_configfile);
+                            hbADO.AttachDataBaseinDataSet(ds, Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location) + @"\" + General_configfile);
 
                             // This time the search uses the attached table's own name instead of
                             // the file name.
@@ -531,7 +531,7 @@ namespace TheDarkOwlLogger
                 if (UseGeneralcontactInfo == true)
                 {
                     DataSet contSet = new DataSet();
-                    hbADO.AttachDataBaseinDataSet(ref contSet, Path.GetDirectoryName(System.Reflection.Assembly.GetExecutingAssembly().CodeBase).Replace("file:\\", "") + @"\" + contactfile);
+                    hbADO.AttachDataBaseinDataSet(ref contSet, Path.GetDirectoryName(System.Reflection.Assembly.GetExecutingAssembly().Location) + @"\" + contactfile);
                     // The file must already hold at least one row, because the row is edited in
                     // place and never added.
                     object[] row = contSet.Tables[0].Rows[0].ItemArray;
@@ -540,7 +540,7 @@ namespace TheDarkOwlLogger
                     // The edited array is assigned back to ItemArray, because changing the copy
                     // returned by ItemArray does not change the row itself.
                     contSet.Tables[0].Rows[0].ItemArray = row;
-                    hbADO.SaveTable(contSet, Path.GetDirectoryName(Assembly.GetExecutingAssembly().CodeBase).Replace("file:\\", "") + @"\" + contactfile, 0, "  ");
+                    hbADO.SaveTable(contSet, Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location) + @"\" + contactfile, 0, "  ");
                     LoadContactSettings();
                 }
             }
@@ -587,10 +587,10 @@ namespace TheDarkOwlLogger
                 // One text file is kept per application, "<IsRuningFromTheApp>_BugTrace.txt" in
                 // ErrorLogs. The first exception creates it, and later ones are appended with a
                 // dashed separator in front.
-                if (File.Exists(Path.GetDirectoryName(Assembly.GetExecutingAssembly().CodeBase).Replace("file:\\", "") + @"\" + ErrorFolder + @"\" + IsRuningFromTheApp + "_" + Error_File2) !=
+                if (File.Exists(Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location) + @"\" + ErrorFolder + @"\" + IsRuningFromTheApp + "_" + Error_File2) !=
                                 true)
                 {
-                    filep = Path.GetDirectoryName(Assembly.GetExecutingAssembly().CodeBase).Replace("file:\\", "") + @"\" + ErrorFolder + @"\" +
+                    filep = Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location) + @"\" + ErrorFolder + @"\" +
                                 IsRuningFromTheApp + "_" + Error_File2;
                     StringBuilder sb = new StringBuilder();
                     sb.AppendLine(System.DateTime.Now.ToLongDateString() + " -" + DateTime.Now.ToShortTimeString());
@@ -623,7 +623,7 @@ namespace TheDarkOwlLogger
                 }
                 else
                 {
-                    filep = Path.GetDirectoryName(Assembly.GetExecutingAssembly().CodeBase).Replace("file:\\", "") + @"\" + ErrorFolder + @"\" +
+                    filep = Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location) + @"\" + ErrorFolder + @"\" +
                                 IsRuningFromTheApp + "_" + Error_File2;
                     string q0 = null;
                     // The whole existing log is read so the new entry can be checked against it
@@ -700,10 +700,10 @@ namespace TheDarkOwlLogger
             }
             else
             {
-                if (File.Exists(Path.GetDirectoryName(Assembly.GetExecutingAssembly().CodeBase).Replace("file:\\", "") + @"\" + ErrorFolder + @"\" + IsRuningFromTheApp + "_" + Error_File2) !=
+                if (File.Exists(Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location) + @"\" + ErrorFolder + @"\" + IsRuningFromTheApp + "_" + Error_File2) !=
                                 true)
                 {
-                    filep = Path.GetDirectoryName(Assembly.GetExecutingAssembly().CodeBase).Replace("file:\\", "") + @"\" + ErrorFolder + @"\" +
+                    filep = Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location) + @"\" + ErrorFolder + @"\" +
                                 IsRuningFromTheApp + "_" + Error_File2;
                     StringBuilder sb = new StringBuilder();
                     sb.AppendLine(System.DateTime.Now.ToLongDateString() + " -" + DateTime.Now.ToShortTimeString());
@@ -745,7 +745,7 @@ namespace TheDarkOwlLogger
                 }
                 else
                 {
-                    filep = Path.GetDirectoryName(Assembly.GetExecutingAssembly().CodeBase).Replace("file:\\", "") + @"\" + ErrorFolder + @"\" +
+                    filep = Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location) + @"\" + ErrorFolder + @"\" +
                                 IsRuningFromTheApp + "_" + Error_File2;
                     string q0 = null;
 
@@ -850,7 +850,7 @@ namespace TheDarkOwlLogger
                 {
                     // The "\\Logs\" part puts the ignored-errors log in a Logs folder, not in
                     // ErrorFolder. CreateErrorFolder creates ErrorFolder only.
-                    xmlError.CreateErrLog(Path.GetDirectoryName(Assembly.GetExecutingAssembly().CodeBase).Replace("file:\\", "") + @"\\Logs\" +
+                    xmlError.CreateErrLog(Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location) + @"\\Logs\" +
                                              Ignored_erros_file + ".xml");
                     // The record has as many cells as XmlErrorLog.Cells, and indices 0 to 14 are
                     // filled below, so Cells must have at least 15 entries.
@@ -878,16 +878,16 @@ namespace TheDarkOwlLogger
                     // it.
                     values[14] = e.Data.Values.ToString();
 
-                    xmlError.ReadErrorLog(Path.GetDirectoryName(Assembly.GetExecutingAssembly().CodeBase).Replace("file:\\", "") + @"\\Logs\" +
+                    xmlError.ReadErrorLog(Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location) + @"\\Logs\" +
                                              Ignored_erros_file + ".xml");
                     xmlError.AddErrorLogRecord(values);
-                    xmlError.SaveErrorLog(Path.GetDirectoryName(Assembly.GetExecutingAssembly().CodeBase).Replace("file:\\", "") + @"\\Logs\" +
+                    xmlError.SaveErrorLog(Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location) + @"\\Logs\" +
                                              Ignored_erros_file + ".xml");
                 }
-                else if (File.Exists(Path.GetDirectoryName(Assembly.GetExecutingAssembly().CodeBase).Replace("file:\\", "") + @"\" + ErrorFolder + @"\" + IsRuningFromTheApp + "_" + Error_File + ".xml") !=
+                else if (File.Exists(Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location) + @"\" + ErrorFolder + @"\" + IsRuningFromTheApp + "_" + Error_File + ".xml") !=
                                 true)
                 {
-                    string filep = Path.GetDirectoryName(Assembly.GetExecutingAssembly().CodeBase).Replace("file:\\", "") + @"\" + ErrorFolder + @"\" +
+                    string filep = Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location) + @"\" + ErrorFolder + @"\" +
                                 IsRuningFromTheApp + "_" + Error_File + ".xml";
 
 
@@ -934,7 +934,7 @@ namespace TheDarkOwlLogger
                 }
                 else
                 {
-                    string filep = Path.GetDirectoryName(Assembly.GetExecutingAssembly().CodeBase).Replace("file:\\", "") + @"\" + ErrorFolder + @"\" + IsRuningFromTheApp + "_" + Error_File + ".xml";
+                    string filep = Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location) + @"\" + ErrorFolder + @"\" + IsRuningFromTheApp + "_" + Error_File + ".xml";
                     object[] values = new object[XmlErrorLog.Cells.Length];
                     values[0] = IsRuningFromTheApp;
                     values[1] = RuningVersionApp;
@@ -1090,10 +1090,10 @@ namespace TheDarkOwlLogger
                 else
                 {
 
-                    if (File.Exists(Path.GetDirectoryName(Assembly.GetExecutingAssembly().CodeBase).Replace("file:\\", "") + @"\" + ErrorFolder + @"\" + Applicationame + "_BugTrace.txt") !=
+                    if (File.Exists(Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location) + @"\" + ErrorFolder + @"\" + Applicationame + "_BugTrace.txt") !=
                                 true)
                     {
-                        filep = Path.GetDirectoryName(Assembly.GetExecutingAssembly().CodeBase).Replace("file:\\", "") + @"\" + ErrorFolder + @"\" + Applicationame + "_BugTrace.txt";
+                        filep = Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location) + @"\" + ErrorFolder + @"\" + Applicationame + "_BugTrace.txt";
                         StringBuilder sb = new StringBuilder();
                         sb.AppendLine(System.DateTime.Now.ToLongDateString() + " -" + DateTime.Now.ToShortTimeString());
                         sb.AppendLine("Application Name: " + Applicationame);
@@ -1107,7 +1107,7 @@ namespace TheDarkOwlLogger
                     }
                     else
                     {
-                        filep = Path.GetDirectoryName(Assembly.GetExecutingAssembly().CodeBase).Replace("file:\\", "") + @"\" + ErrorFolder + @"\" + Applicationame + "_BugTrace.txt";
+                        filep = Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location) + @"\" + ErrorFolder + @"\" + Applicationame + "_BugTrace.txt";
                         q0 = filehundler.ReadBugTrackingTextFile(filep);
                         StringBuilder sb = new StringBuilder();
                         StringBuilder sb1 = new StringBuilder();
@@ -1129,7 +1129,7 @@ namespace TheDarkOwlLogger
                     timeLimitedMessageBox tMessageBox = new timeLimitedMessageBox(6000, Applicationame, "Do you want the bug report to be sent?", "OK");
                     if (tMessageBox.ShowDialog() == DialogResult.OK)
                     {
-                        Attachment data = new Attachment(Path.GetDirectoryName(Assembly.GetExecutingAssembly().CodeBase).Replace("file:\\", "") + @"\" + TheDarkOwlLogger.ErrorFolder + @"\" + Applicationame + "_BugTrace.txt");
+                        Attachment data = new Attachment(Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location) + @"\" + TheDarkOwlLogger.ErrorFolder + @"\" + Applicationame + "_BugTrace.txt");
 
                         MailAddress from = new MailAddress(cAusername);
                         MailAddress too = new MailAddress(csupp_email);

@@ -349,11 +349,11 @@ namespace Hydrobase
         {
             try
             {
-                bool exists = File.Exists(Path.GetDirectoryName(Assembly.GetExecutingAssembly().CodeBase).Replace(@"file:\", "") + "\\" + ConfigFile);
+                bool exists = File.Exists(Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location) + "\\" + ConfigFile);
 
                 if (exists)
                 {
-                    AttachDataBaseinDataSet(ref set, Path.GetDirectoryName(Assembly.GetExecutingAssembly().CodeBase).Replace(@"file:\", "") + "\\" + ConfigFile);
+                    AttachDataBaseinDataSet(ref set, Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location) + "\\" + ConfigFile);
 
                     if (set.Tables.Count > 0 || set.Tables[0] != null)
                     {
@@ -368,7 +368,7 @@ namespace Hydrobase
                             }
 
                         }
-                        SaveTable(set, Path.GetDirectoryName(Assembly.GetExecutingAssembly().CodeBase).Replace(@"file:\", "") + "\\" + ConfigFile, 0, "");
+                        SaveTable(set, Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location) + "\\" + ConfigFile, 0, "");
                     }
                 }
 
@@ -528,7 +528,7 @@ namespace Hydrobase
                         ldrive = Convert.ToString(objarr[index]);
                         objarr[index] = ldrive;
                         set.Tables[0].Rows[0].ItemArray = objarr;
-                        SaveTable(set, Path.GetDirectoryName(Assembly.GetExecutingAssembly().CodeBase).Replace(@"file:\", "") + "\\" + ConfigFile, 0, "-");
+                        SaveTable(set, Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location) + "\\" + ConfigFile, 0, "-");
 
 
                     }
@@ -554,7 +554,7 @@ namespace Hydrobase
 
                     // With no config loaded, a fresh config file is created holding one record of
                     // empty settings.
-                    MultyUser.TableCreation(Path.GetDirectoryName(Assembly.GetExecutingAssembly().CodeBase).Replace(@"file:\", "") + "\\" + ConfigFile, HydrobaseConfTags, "  - ");
+                    MultyUser.TableCreation(Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location) + "\\" + ConfigFile, HydrobaseConfTags, "  - ");
                     index = set.Tables[0].Columns.IndexOf(HydrobaseConfTags[0]);
                     object[] objarr = set.Tables[0].Rows[0].ItemArray;
                     ldrive = Path.GetDirectoryName(Assembly.GetExecutingAssembly().CodeBase).Replace(@"file:\", "").Substring(0, Path.GetDirectoryName(Assembly.GetExecutingAssembly().CodeBase).Replace(@"file:\", "").IndexOf(":"));
@@ -638,7 +638,7 @@ namespace Hydrobase
 
 
 
-                    SaveTable(set, Path.GetDirectoryName(Assembly.GetExecutingAssembly().CodeBase).Replace(@"file:\", "") + "\\" + ConfigFile, 0, "-");
+                    SaveTable(set, Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location) + "\\" + ConfigFile, 0, "-");
 
 
                 }

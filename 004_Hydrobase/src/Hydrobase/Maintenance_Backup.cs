@@ -132,10 +132,9 @@ namespace Hydrobase
                             OnomaF2 = Files[p].Substring(Last, Files[p].Length - Last);
                             CopyFile(Files[p], mox1 + OnomaF2);
                         }
-                        // CodeBase is a file URI. GetDirectoryName turns it into "file:\C:\..."
-                        // and the Replace strips the prefix, so the log lands in the executable's
-                        // folder.
-                        SaveBackupLog(Path.GetDirectoryName(Assembly.GetExecutingAssembly().CodeBase).Replace(@"file:\", ""), mox1);
+                        // The assembly's Location is a local path, so the log lands in the
+                        // library's folder.
+                        SaveBackupLog(Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location), mox1);
                         System.Windows.Forms.MessageBox.Show("Backup succesfully  finished");
                         if (BaseClass.logman != null)
                         {
@@ -167,7 +166,7 @@ namespace Hydrobase
                                 OnomaF2 = Files[p].Substring(Last, Files[p].Length - Last);
                                 CopyFile(Files[p], mox1 + OnomaF2);
                             }
-                            SaveBackupLog(Path.GetDirectoryName(Assembly.GetExecutingAssembly().CodeBase).Replace(@"file:\", ""), mox1);
+                            SaveBackupLog(Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location), mox1);
                             System.Windows.Forms.MessageBox.Show("Backup succesfully  finished");
                         }
                         // This changes only the local parameter; the caller's value is unaffected.
@@ -190,7 +189,7 @@ namespace Hydrobase
                                 onoma3 = Files[p].Substring(Last, Files[p].Length - Last);
                                 CopyFile(Files[p], mox1 + onoma3);
                             }
-                            SaveBackupLog(Path.GetDirectoryName(Assembly.GetExecutingAssembly().CodeBase).Replace(@"file:\", ""), mox1);
+                            SaveBackupLog(Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location), mox1);
                             System.Windows.Forms.MessageBox.Show("Backup succesfully  finished");
                             if (BaseClass.logman != null)
                             {
@@ -242,7 +241,7 @@ namespace Hydrobase
                             OnomaF2 = Files[p].Substring(Last, Files[p].Length - Last);
                             CopyFile(Files[p], mox1 + OnomaF2);
                         }
-                        SaveBackupLog(Path.GetDirectoryName(Assembly.GetExecutingAssembly().CodeBase).Replace(@"file:\", ""), mox1);
+                        SaveBackupLog(Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location), mox1);
                         if (windowsshown)
                         {
                             System.Windows.Forms.MessageBox.Show("Backup succesfully  finished");
@@ -273,7 +272,7 @@ namespace Hydrobase
                                 OnomaF2 = Files[p].Substring(Last, Files[p].Length - Last);
                                 CopyFile(Files[p], mox1 + OnomaF2);
                             }
-                            SaveBackupLog(Path.GetDirectoryName(Assembly.GetExecutingAssembly().CodeBase).Replace(@"file:\", ""), mox1);
+                            SaveBackupLog(Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location), mox1);
                             if (windowsshown)
                             {
                                 System.Windows.Forms.MessageBox.Show("Backup succesfully  finished");
@@ -295,7 +294,7 @@ namespace Hydrobase
                                 onoma3 = Files[p].Substring(Last, Files[p].Length - Last);
                                 CopyFile(Files[p], mox1 + onoma3);
                             }
-                            SaveBackupLog(Path.GetDirectoryName(Assembly.GetExecutingAssembly().CodeBase).Replace(@"file:\", ""), mox1);
+                            SaveBackupLog(Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location), mox1);
                             if (windowsshown)
                             {
                                 System.Windows.Forms.MessageBox.Show("Backup succesfully  finished");

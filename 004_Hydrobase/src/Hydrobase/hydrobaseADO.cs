@@ -1053,9 +1053,9 @@ namespace Hydrobase
                     {
                         BaseClass.logman.Info(string.Format("Searching For value {0} in {1} from Table {0}  ", value, cellname, tSourceData.Tables[tableindex].TableName));
                     }
-                    // The temp folder is derived from the executing assembly's CodeBase plus the
+                    // The temp folder is derived from the executing assembly's Location plus the
                     // user name. It is not the UsersTempDirectory set up in the constructor.
-                    string path = System.IO.Path.GetDirectoryName(System.Reflection.Assembly.GetExecutingAssembly().CodeBase).Replace("file:\\", " ") + "\\" + System.Environment.UserName;
+                    string path = System.IO.Path.GetDirectoryName(System.Reflection.Assembly.GetExecutingAssembly().Location) + "\\" + System.Environment.UserName;
                     this.backup.CreateFolder(path + "\\tmp");
                     System.Xml.XmlTextWriter xmlTextWriter = new System.Xml.XmlTextWriter(path + "\\tmp\\" + text2, System.Text.Encoding.UTF8);
                     xmlTextWriter.WriteStartDocument(true);
@@ -1124,7 +1124,7 @@ namespace Hydrobase
                     }
                     // The result file is written beside the executing assembly, under the user's
                     // name. Calls with the same table and column overwrite each other.
-                    string path = System.IO.Path.GetDirectoryName(System.Reflection.Assembly.GetExecutingAssembly().CodeBase).Replace("file:\\", " ") + "\\" + System.Environment.UserName;
+                    string path = System.IO.Path.GetDirectoryName(System.Reflection.Assembly.GetExecutingAssembly().Location) + "\\" + System.Environment.UserName;
                     this.backup.CreateFolder(path + "\\tmp");
                     System.Xml.XmlTextWriter xmlTextWriter = new System.Xml.XmlTextWriter(path + "\\tmp\\" + text2, System.Text.Encoding.UTF8);
                     xmlTextWriter.WriteStartDocument(true);
@@ -1287,7 +1287,7 @@ namespace Hydrobase
                 if (cellname != null && value != null && text != null && tSourceData != null && tTargetDataSet != null)
                 {
                     string text2 = text + "__" + cellname + " apotelesmata.xml";
-                    string path = System.IO.Path.GetDirectoryName(System.Reflection.Assembly.GetExecutingAssembly().CodeBase).Replace("file:\\", " ") + "\\" + System.Environment.UserName;
+                    string path = System.IO.Path.GetDirectoryName(System.Reflection.Assembly.GetExecutingAssembly().Location) + "\\" + System.Environment.UserName;
                     if (BaseClass.logman != null)
                     {
                         BaseClass.logman.Info(string.Format("Searching For value ending with  {0} in {1} from Table {0}  ", value, cellname, tSourceData.Tables[tableindex].TableName));
@@ -1352,7 +1352,7 @@ namespace Hydrobase
                     {
                         BaseClass.logman.Info(string.Format("Searching For ending with value {0} in {1} from Table {0}  ", value, cellname, tSourceData.Tables[tableindex].TableName));
                     }
-                    string path = System.IO.Path.GetDirectoryName(System.Reflection.Assembly.GetExecutingAssembly().CodeBase).Replace("file:\\", " ") + "\\" + System.Environment.UserName;
+                    string path = System.IO.Path.GetDirectoryName(System.Reflection.Assembly.GetExecutingAssembly().Location) + "\\" + System.Environment.UserName;
                     this.backup.CreateFolder(path + "\\tmp");
                     System.Xml.XmlTextWriter xmlTextWriter = new System.Xml.XmlTextWriter(path + "\\tmp\\" + text2, System.Text.Encoding.UTF8);
                     xmlTextWriter.WriteStartDocument(true);
@@ -1523,7 +1523,7 @@ namespace Hydrobase
                     {
                         BaseClass.logman.Info(string.Format("Searching For starting with value {0} in {1} from Table {0}  ", value, cellname, tSourceData.Tables[tableindex].TableName));
                     }
-                    string path = System.IO.Path.GetDirectoryName(System.Reflection.Assembly.GetExecutingAssembly().CodeBase).Replace("file:\\", " ") + "\\" + System.Environment.UserName;
+                    string path = System.IO.Path.GetDirectoryName(System.Reflection.Assembly.GetExecutingAssembly().Location) + "\\" + System.Environment.UserName;
                     this.backup.CreateFolder(path + "\\tmp");
                     System.Xml.XmlTextWriter xmlTextWriter = new System.Xml.XmlTextWriter(path + "\\tmp\\" + text2, System.Text.Encoding.UTF8);
                     xmlTextWriter.WriteStartDocument(true);
@@ -1573,7 +1573,7 @@ namespace Hydrobase
                 {
                     tSourceData.CaseSensitive = casesensitive;
                     string text2 = text + "__" + cellname + " apotelesmata.xml";
-                    string path = System.IO.Path.GetDirectoryName(System.Reflection.Assembly.GetExecutingAssembly().CodeBase).Replace("file:\\", " ") + "\\" + System.Environment.UserName;
+                    string path = System.IO.Path.GetDirectoryName(System.Reflection.Assembly.GetExecutingAssembly().Location) + "\\" + System.Environment.UserName;
                     if (BaseClass.logman != null)
                     {
                         BaseClass.logman.Info(string.Format("Searching For  starting with value {0} in {1} from Table {0}  ", value, cellname, tSourceData.Tables[tableindex].TableName));

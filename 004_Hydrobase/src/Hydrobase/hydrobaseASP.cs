@@ -444,8 +444,8 @@ namespace Hydrobase
                     // same column overwrites the previous result file.
                     string savename = tTablename + "__" + cellname + " apotelesmata.xml";
                     // Results go under a folder named after the Windows user, next to the
-                    // executing assembly's CodeBase, in a tmp subfolder.
-                    string path = Path.GetDirectoryName(Assembly.GetExecutingAssembly().CodeBase).Replace("file:\\", " ") + @"\" + Environment.UserName;
+                    // executing assembly's Location, in a tmp subfolder.
+                    string path = Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location) + @"\" + Environment.UserName;
                     backup.CreateFolder(path + @"\tmp");
                     XmlTextWriter writer = new XmlTextWriter(path + @"\tmp\" + savename, System.Text.Encoding.UTF8);
                     writer.WriteStartDocument(true);
@@ -554,7 +554,7 @@ namespace Hydrobase
                 if ((cellname != null) && (value != null) && (tTablename != null) && (tSourceData != null) && (tTargetDataSet != null))
                 {
                     string savename = tTablename + "__" + cellname + " apotelesmata.xml";
-                    string path = Path.GetDirectoryName(Assembly.GetExecutingAssembly().CodeBase).Replace("file:\\", " ") + @"\" + Environment.UserName;
+                    string path = Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location) + @"\" + Environment.UserName;
                     backup.CreateFolder(path + @"\tmp");
                     XmlTextWriter writer = new XmlTextWriter(path + @"\tmp\" + savename, System.Text.Encoding.UTF8);
                     writer.WriteStartDocument(true);
@@ -607,7 +607,7 @@ namespace Hydrobase
                 if ((cellname != null) && (value != null) && (tTablename != null) && (tSourceData != null))
                 {
                     string savename = tTablename + "__" + cellname + " apotelesmata.xml";
-                    string path = Path.GetDirectoryName(Assembly.GetExecutingAssembly().CodeBase).Replace("file:\\", " ") + @"\" + Environment.UserName;
+                    string path = Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location) + @"\" + Environment.UserName;
                     // This opens and closes an empty result file under tmp without creating the
                     // folder first, so a missing tmp folder makes this call throw and return null.
                     XmlTextWriter writer = new XmlTextWriter(path + @"\tmp\" + savename, System.Text.Encoding.UTF8);
@@ -660,7 +660,7 @@ namespace Hydrobase
                 if ((cellname != null) && (value != null) && (tTablename != null) && (tSourceData != null) && (tTargetDataSet != null))
                 {
                     string savename = tTablename + "__" + cellname + " apotelesmata.xml";
-                    string path = Path.GetDirectoryName(Assembly.GetExecutingAssembly().CodeBase).Replace("file:\\", " ") + @"\" + Environment.UserName;
+                    string path = Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location) + @"\" + Environment.UserName;
                     backup.CreateFolder(path + @"\tmp");
                     XmlTextWriter writer = new XmlTextWriter(path + @"\tmp\" + savename, System.Text.Encoding.UTF8);
                     writer.WriteStartDocument(true);
