@@ -353,6 +353,9 @@ namespace Hydrobase
 
                 if (exists)
                 {
+                    // The set is emptied first: a set that already holds the renamed config table
+                    // would ignore the file's record and save the old values back over it.
+                    set = new DataSet();
                     AttachDataBaseinDataSet(ref set, Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location) + "\\" + ConfigFile);
 
                     if (set.Tables.Count > 0 || set.Tables[0] != null)

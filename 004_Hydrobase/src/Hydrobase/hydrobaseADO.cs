@@ -71,6 +71,7 @@ namespace Hydrobase
                         // Logs go under the system folder, in Logs, then the product name, then
                         // Hydrobase_Log.
                         BaseClass.Logpath = System.IO.Path.Combine(MultyUser.GetSystemFolder(System.Environment.UserName), "Logs\\" + System.Windows.Forms.Application.ProductName + "\\Hydrobase_Log");
+                        NLog.Config.SimpleConfigurator.ConfigureForFileLogging(BaseClass.Logpath, NLog.LogLevel.Trace);
                     }
                 }
             }
