@@ -1,5 +1,9 @@
 using System;
+using System.Data;
 using System.IO;
+using System.Linq;
+using System.Windows.Forms;
+using TheDarkOwlLogger;
 using Xunit;
 using Logger = TheDarkOwlLogger.TheDarkOwlLogger;
 
@@ -37,5 +41,99 @@ public class LoggerTests
         Assert.False(File.Exists(trace));
         logger.TakeTheException2(Thrown(new ArgumentException("gone")), app, "1.0", true, true);
         Assert.False(File.Exists(trace));
+    }
+
+    static DataTable LoadTable(string path)
+    {
+        DataSet set = new DataSet();
+        new Hydrobase.hydrobaseADO().AttachDataBaseinDataSet(set, path);
+        return set.Tables[0];
+    }
+
+    [Fact]
+    public void ExceptionsAreLoggedToTheXmlBugTraceAndIgnoredOnesApart()
+    {
+        string app = "Xml" + Guid.NewGuid().ToString("N");
+        string trace = Library + "\\" + Logger.ErrorFolder + "\\" + app + "_BugTrace.xml";
+        string ignored = Library + "\\\\Logs\\Ingored_errors.xml";
+        new Logger(false, false, false, app, new Exception[] { new TimeoutException() });
+
+        Logger.TakeTheExceptiontoXmlLog(Thrown(new ArgumentException("first xml fault")), app, "1.0");
+        new Logger().TakeTheException2XmlLog(Thrown(new FormatException("second xml fault")), app, "1.0");
+        Logger.TakeTheExceptiontoXmlLog(Thrown(new TimeoutException("ignored fault")), app, "1.0");
+
+        string[] messages = LoadTable(trace).Rows.Cast<DataRow>().Select(r => r["Message"] as string).ToArray();
+        Assert.Contains("first xml fault", messages);
+        Assert.Contains("second xml fault", messages);
+        Assert.DoesNotContain("ignored fault", messages);
+        Assert.Equal(app, LoadTable(trace).Rows.Cast<DataRow>().Last()["Application_Name"]);
+        Assert.Contains("ignored fault", LoadTable(ignored).Rows.Cast<DataRow>().Select(r => r["Message"] as string));
+    }
+
+    [Fact]
+    public void ContactInfoIsSavedAndLoadedBack()
+    {
+        Logger logger = new Logger(false, true, false, "Contact");
+        logger.Senders_name = "Ada Hydro";
+        logger.mailaddress_from = "ada@hydro.example";
+        logger.SaveConctactInfo();
+
+        logger.Senders_name = null;
+        logger.mailaddress_from = null;
+        Logger.LoadContactSettings();
+        Assert.Equal("Ada Hydro", logger.Senders_name);
+        Assert.Equal("ada@hydro.example", logger.mailaddress_from);
+        DataRow row = LoadTable(Library + "\\" + Logger.contactfile).Rows[0];
+        Assert.Equal("ada@hydro.example", row["Email"]);
+    }
+
+    [Fact]
+    public void LogManagerKeepsEventsSortedByItsColumn()
+    {
+        string log = Path.Combine(TestFolder.Create(), "events");
+        LogManager manager = new LogManager("Action", new[] { "Date", "Time", "User", "Type", "Action" });
+        manager.CreateLOg(log);
+        manager.ReadLog(log);
+        manager.AddEventtoLog(ActionType.Info.ToString(), "b saved the table");
+        manager.AddEventtoLog(ActionType.Warning.ToString(), "a opened the table");
+        manager.SaveLog(log);
+
+        DataRow[] rows = LoadTable(log + XmlLog.fileExt).Rows.Cast<DataRow>().Where(r => r["Action"] as string != "-").ToArray();
+        Assert.Equal(new[] { "a opened the table", "b saved the table" }, rows.Select(r => r["Action"]));
+        Assert.Equal(new[] { "Warning", "Info" }, rows.Select(r => r["Type"]));
+        Assert.Equal(Environment.UserName, rows[0]["User"]);
+    }
+
+    [Fact]
+    public void XmlErrorLogAddsRecordsAndAttachesToAGrid()
+    {
+        string path = Path.Combine(TestFolder.Create(), "errors.xml");
+        XmlErrorLog errors = new XmlErrorLog();
+        errors.CreateErrLog(path);
+        errors.ReadErrorLog(path);
+        object[] values = new object[XmlErrorLog.Cells.Length];
+        values[0] = "Pumps";
+        values[2] = "2026-12-13";
+        errors.AddErrorLogRecord(values);
+        errors.SaveErrorLog(path);
+        Assert.Contains("Pumps", LoadTable(path).Rows.Cast<DataRow>().Select(r => r["Application_Name"] as string));
+
+        using (Form form = new Form())
+        {
+            DataGridView grid = new DataGridView();
+            form.Controls.Add(grid);
+            form.Show();
+            errors.AttachErrorLogToDataGridView(grid, path);
+            Assert.Contains("Pumps", grid.Rows.Cast<DataGridViewRow>().Select(r => r.Cells["Application_Name"].Value as string));
+        }
+    }
+
+    [Fact]
+    public void FileHandlerSavesAndReadsBackText()
+    {
+        string path = Path.Combine(TestFolder.Create(), "note.txt");
+        FileHandler files = new FileHandler();
+        files.SaveExceptioninfo(path, "pump stopped");
+        Assert.Equal("pump stopped" + Environment.NewLine, files.ReadBugTrackingTextFile(path));
     }
 }

@@ -202,6 +202,7 @@ namespace TheDarkOwlLogger
             }
             pUseGeneralcontactInfo = useGeneralContacfile;
             pUseCentralBugTrakingFile = useggeneralBugtrackfiles;
+            UseGeneralcontactInfo = pUseGeneralcontactInfo;
             Applicationame = applicationanme;
 
             CreateErrorFolder();
@@ -225,6 +226,7 @@ namespace TheDarkOwlLogger
             TheDarkOwlLogger.ignoredexce = tignoredexc;
             pUseGeneralcontactInfo = useGeneralContacfile;
             pUseCentralBugTrakingFile = useggeneralBugtrackfiles;
+            UseGeneralcontactInfo = pUseGeneralcontactInfo;
             Applicationame = applicationanme;
 
             CreateErrorFolder();
@@ -995,7 +997,6 @@ namespace TheDarkOwlLogger
                 // This reads the static Applicationame; the Applicationname parameter is never
                 // used.
                 TheDarkOwlLogger.statGetConfig(Applicationame);
-                LoadContactSettings();
 
                 int res = 0;
                 MsgDialog msgdlg = new MsgDialog();
