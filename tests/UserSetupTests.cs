@@ -39,7 +39,7 @@ public class UserSetupTests : IDisposable
     public void ShippedConfigResolvesTheUsersFolders()
     {
         MultyUser.ReadConfig();
-        Assert.Equal("C:", MultyUser.GetDriveLetterofUsersMainFolder());
+        Assert.Equal(".", MultyUser.GetDriveLetterofUsersMainFolder());
         Assert.Equal("HydrobaseData", MultyUser.GetRootFolderContainer());
         Assert.False(MultyUser.CheckIfBackupIsMirrored());
         Assert.False(MultyUser.GetEnabledLog());
