@@ -25,7 +25,7 @@ public class LoggerTests
         string trace = Library + "\\" + Logger.ErrorFolder + "\\" + app + "_" + Logger.Error_File2;
         Assert.Contains("first fault", File.ReadAllText(trace));
 
-        logger.TakeTheException2(Thrown(new FormatException("second fault")), app, "1.0", true, false);
+        logger.TakeTheException2(Thrown(new FormatException("second fault")), app, "1.0");
         string text = File.ReadAllText(trace);
         Assert.Contains("first fault", text);
         Assert.Contains("second fault", text);
@@ -56,6 +56,7 @@ public class LoggerTests
         string app = "Xml" + Guid.NewGuid().ToString("N");
         string trace = Library + "\\" + Logger.ErrorFolder + "\\" + app + "_BugTrace.xml";
         string ignored = Library + "\\\\Logs\\Ingored_errors.xml";
+        File.Delete(ignored);
         new Logger(false, false, false, app, new Exception[] { new TimeoutException() });
 
         Logger.TakeTheExceptiontoXmlLog(Thrown(new ArgumentException("first xml fault")), app, "1.0");
@@ -67,7 +68,9 @@ public class LoggerTests
         Assert.Contains("second xml fault", messages);
         Assert.DoesNotContain("ignored fault", messages);
         Assert.Equal(app, LoadTable(trace).Rows.Cast<DataRow>().Last()["Application_Name"]);
-        Assert.Contains("ignored fault", LoadTable(ignored).Rows.Cast<DataRow>().Select(r => r["Message"] as string));
+        string[] ignoredMessages = LoadTable(ignored).Rows.Cast<DataRow>().Select(r => r["Message"] as string).ToArray();
+        Assert.Contains("ignored fault", ignoredMessages);
+        Assert.DoesNotContain("first xml fault", ignoredMessages);
     }
 
     [Fact]

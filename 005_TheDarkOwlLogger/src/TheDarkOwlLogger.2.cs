@@ -190,6 +190,8 @@ namespace TheDarkOwlLogger
                     if (File.Exists(tfilename))
                     {
                         filename = tfilename;
+                        // A set that already holds another log's table would ignore this file's records.
+                        ErrorLog = new DataSet();
                         TheDarkOwlLogger.hbADO.AttachDataBaseinDataSet(ref ErrorLog, tfilename);
                     }
                     else
