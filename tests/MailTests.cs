@@ -115,4 +115,18 @@ public class MailTests : IClassFixture<SmtpStandIn>
         Assert.Equal(1, Logger.ReportBugtoMail(app, Trace(app)));
         Assert.Contains("central@hydro.example", smtp.Mails().Single(m => m.Contains(app)));
     }
+
+    [Fact]
+    public void SenderComesFromTheContactFileWhenAsked()
+    {
+        string app = "Contact" + Guid.NewGuid().ToString("N");
+        WriteSettings(Library + "\\" + app + Logger.configfile, Row(app, "s3cret", "support@hydro.example"));
+        Logger logger = new Logger(false, true, false, app);
+        logger.Senders_name = "Ada Hydro";
+        logger.mailaddress_from = "ada@hydro.example";
+        logger.SaveConctactInfo();
+
+        Assert.Equal(1, Logger.ReportBugtoMail(app, Trace(app)));
+        Assert.Contains("From: ada@hydro.example", smtp.Mails().Single(m => m.Contains(app)));
+    }
 }

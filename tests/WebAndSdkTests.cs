@@ -44,6 +44,20 @@ public class WebAndSdkTests
         GridView grid2 = new GridView();
         Assert.Equal(1, asp.SendtoDataGrid2(grid2, set, "springs", 0));
         Assert.Equal(2, grid2.Rows.Count);
+
+        found = new DataSet();
+        asp.AttachDataBaseinDataSet(found, path);
+        GridView results = new GridView();
+        asp.Search(found, "name", "Castalia", "springs", results, new DataSet(), 0);
+        string library = Path.GetDirectoryName(typeof(hydrobaseASP).Assembly.Location);
+        Assert.True(File.Exists(library + "\\" + System.Environment.UserName + "\\tmp\\springs__name apotelesmata.xml"));
+        Assert.Equal(1, results.Rows.Count);
+
+        asp.MovePositionBetweenTwoCollumns(found.Tables["springs"], "_.id", "name");
+        Assert.Equal("name", found.Tables["springs"].Columns[0].ColumnName);
+        DataTable upgraded = new DataTable("springs");
+        asp.UpgradeDataBase(set.Tables["springs"], upgraded);
+        Assert.Equal(2, upgraded.Rows.Count);
     }
 
     [Fact]
