@@ -14,8 +14,7 @@ public class TableTests
     {
         string path = Path.Combine(TestFolder.Create(), "rivers.hbt");
         Assert.Equal(1, ado.TableCreation(path, Cells, "Tests 1.0"));
-        DataSet set = new DataSet();
-        ado.AttachDataBaseinDataSet(set, path);
+        DataSet set = LoadSet(ado, path);
         DataTable table = set.Tables["rivers"];
         table.Rows.Clear();
         table.Rows.Add("1", "Nile", "Mediterranean");
@@ -25,11 +24,16 @@ public class TableTests
         return path;
     }
 
-    static DataTable Load(hydrobaseADO ado, string path)
+    static DataSet LoadSet(hydrobaseADO ado, string path)
     {
         DataSet set = new DataSet();
         ado.AttachDataBaseinDataSet(set, path);
-        return set.Tables[Path.GetFileNameWithoutExtension(path)];
+        return set;
+    }
+
+    static DataTable Load(hydrobaseADO ado, string path)
+    {
+        return LoadSet(ado, path).Tables[Path.GetFileNameWithoutExtension(path)];
     }
 
     [Fact]
@@ -81,8 +85,7 @@ public class TableTests
     {
         hydrobaseADO ado = new hydrobaseADO();
         string path = CreateRivers(ado);
-        DataSet set = new DataSet();
-        ado.AttachDataBaseinDataSet(set, path);
+        DataSet set = LoadSet(ado, path);
         Assert.Equal(new[] { "Nile", "Danube", "Dnieper" }, set.Tables["rivers"].Rows.Cast<DataRow>().Select(r => (string)r["river_name"]));
 
         ado.CloseDataBase(set);
@@ -94,13 +97,11 @@ public class TableTests
     {
         hydrobaseADO ado = new hydrobaseADO();
         string path = CreateRivers(ado);
-        DataSet set = new DataSet();
-        ado.AttachDataBaseinDataSet(set, path);
+        DataSet set = LoadSet(ado, path);
         ado.SaveTable(set, path, 0, "Tests 1.0", "river_name", enumSortType.Ascending);
         Assert.Equal(new[] { "Danube", "Dnieper", "Nile" }, Load(ado, path).Rows.Cast<DataRow>().Select(r => (string)r["river_name"]));
 
-        set = new DataSet();
-        ado.AttachDataBaseinDataSet(set, path);
+        set = LoadSet(ado, path);
         ado.SaveTable(set, path, 0, "Tests 1.0", "river_name", enumSortType.Descending);
         Assert.Equal(new[] { "Nile", "Dnieper", "Danube" }, Load(ado, path).Rows.Cast<DataRow>().Select(r => (string)r["river_name"]));
     }
@@ -119,18 +120,15 @@ public class TableTests
         hydrobaseADO ado = new hydrobaseADO();
         string path = CreateRivers(ado);
 
-        DataSet set = new DataSet();
-        ado.AttachDataBaseinDataSet(set, path);
+        DataSet set = LoadSet(ado, path);
         DataRowCollection equal = ado.Search2(set, "sea", "Black", "rivers", 0);
         Assert.Equal(new[] { "Danube", "Dnieper" }, equal.Cast<DataRow>().Select(r => (string)r["river_name"]));
 
-        set = new DataSet();
-        ado.AttachDataBaseinDataSet(set, path);
+        set = LoadSet(ado, path);
         DataRowCollection starts = ado.SeatchStartsWith2(set, "river_name", "Dn", "rivers", 0);
         Assert.Equal("Dnieper", (string)starts.Cast<DataRow>().Single()["river_name"]);
 
-        set = new DataSet();
-        ado.AttachDataBaseinDataSet(set, path);
+        set = LoadSet(ado, path);
         DataRowCollection ends = ado.SeatchEndsWith2(set, "river_name", "be", "rivers", 0);
         Assert.Equal("Danube", (string)ends.Cast<DataRow>().Single()["river_name"]);
     }
@@ -141,16 +139,13 @@ public class TableTests
         hydrobaseADO ado = new hydrobaseADO();
         string path = CreateRivers(ado);
 
-        DataSet set = new DataSet();
-        ado.AttachDataBaseinDataSet(set, path);
+        DataSet set = LoadSet(ado, path);
         Assert.Empty(ado.Search2(set, "river_name", "O'Nile", "rivers", 0));
 
-        set = new DataSet();
-        ado.AttachDataBaseinDataSet(set, path);
+        set = LoadSet(ado, path);
         Assert.Empty(ado.Search2(set, "river_name", "nile", "rivers", 0, true));
 
-        set = new DataSet();
-        ado.AttachDataBaseinDataSet(set, path);
+        set = LoadSet(ado, path);
         Assert.Single(ado.Search2(set, "river_name", "nile", "rivers", 0, false));
     }
 
@@ -166,20 +161,17 @@ public class TableTests
             form.Controls.Add(grid);
             form.Show();
 
-            DataSet set = new DataSet();
-            ado.AttachDataBaseinDataSet(set, path);
+            DataSet set = LoadSet(ado, path);
             string result = ado.Search(set, "sea", "Black", "rivers", grid, new DataSet(), 0);
             Assert.Equal(library + "\\" + System.Environment.UserName + "\\tmp\\rivers__sea apotelesmata.xml", result);
             Assert.True(File.Exists(result));
             Assert.Equal(new[] { "Danube", "Dnieper" }, GridValues(grid, "river_name"));
 
-            set = new DataSet();
-            ado.AttachDataBaseinDataSet(set, path);
+            set = LoadSet(ado, path);
             ado.SeatchStartsWith(set, "river_name", "Dn", "rivers", grid, new DataSet(), 0);
             Assert.Equal(new[] { "Dnieper" }, GridValues(grid, "river_name"));
 
-            set = new DataSet();
-            ado.AttachDataBaseinDataSet(set, path);
+            set = LoadSet(ado, path);
             ado.SeatchEndsWith(set, "river_name", "le", "rivers", grid, new DataSet(), 0);
             Assert.Equal(new[] { "Nile" }, GridValues(grid, "river_name"));
         }
@@ -209,8 +201,7 @@ public class TableTests
             ado.RemoveTableFromDataGrid(grid);
             Assert.Null(grid.DataSource);
 
-            DataSet set = new DataSet();
-            ado.AttachDataBaseinDataSet(set, path);
+            DataSet set = LoadSet(ado, path);
             Assert.Equal(1, ado.SendtoDataGrid2(grid, set, "rivers", 0));
             Assert.Equal("rivers", grid.DataMember);
 
