@@ -28,14 +28,21 @@ namespace Hydrobase
             this.Load += new EventHandler(SelectBackupDialog_Load);
         }
 
+        /// <summary>
+        /// The folder that holds the backups of dbname.
+        /// </summary>
+        private string DbBackupsFolder
+        {
+            get { return Maintenance_Backup.AppFolder + "\\" + Maintenance_Backup.fakbackup + "\\" + dbname; }
+        }
+
         private void SelectBackupDialog_Load(object sender, EventArgs e)
         {
             try
             {
-                string dbbackups = Maintenance_Backup.AppFolder + "\\" + Maintenance_Backup.fakbackup + "\\" + dbname;
-                if (Directory.Exists(dbbackups))
+                if (Directory.Exists(DbBackupsFolder))
                 {
-                    foreach (string folder in Directory.GetDirectories(dbbackups))
+                    foreach (string folder in Directory.GetDirectories(DbBackupsFolder))
                     {
                         backupsList.Items.Add(Path.GetFileName(folder));
                     }
@@ -51,7 +58,7 @@ namespace Hydrobase
         {
             if (backupsList.SelectedItem != null)
             {
-                Maintenance_Backup.BackupFolder = Maintenance_Backup.AppFolder + "\\" + Maintenance_Backup.fakbackup + "\\" + dbname + "\\" + backupsList.SelectedItem;
+                Maintenance_Backup.BackupFolder = DbBackupsFolder + "\\" + backupsList.SelectedItem;
                 this.Close();
             }
         }
