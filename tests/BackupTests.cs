@@ -23,6 +23,10 @@ public class BackupTests
         Maintenance_Backup.AppFolder = target;
         Assert.Equal(restored, backup.RecoverBackupStpB2(copy, restored, false));
         Assert.Equal("<pynakas />", File.ReadAllText(Path.Combine(restored, "rivers.hbt")));
+
+        restored = TestFolder.Create() + Path.DirectorySeparatorChar;
+        Assert.Equal(1, backup.RecoverBackupStpB(copy, restored, false));
+        Assert.Equal("<pynakas />", File.ReadAllText(Path.Combine(restored, "rivers.hbt")));
     }
 
     [Fact]

@@ -353,7 +353,6 @@ namespace Hydrobase
                             BaseClass.logman.Info(String.Format("backup Recovered "));
                         }
                     }
-                    MyRestult = 0;
                 }
                 return MyRestult;
             }
@@ -402,7 +401,6 @@ namespace Hydrobase
                             BaseClass.logman.Info(String.Format("backup Recovered "));
                         }
                     }
-                    MyRestult = 0;
                 }
                 return MyRestult;
             }
