@@ -132,10 +132,11 @@ public class LoggerTests
     }
 
     [Fact]
-    public void FileHandlerSavesAndReadsBackText()
+    public void FileHandlerSavesOverALongerFileAndReadsBackText()
     {
         string path = Path.Combine(TestFolder.Create(), "note.txt");
         FileHandler files = new FileHandler();
+        files.SaveExceptioninfo(path, "pump stopped at the northern well");
         files.SaveExceptioninfo(path, "pump stopped");
         Assert.Equal("pump stopped" + Environment.NewLine, files.ReadBugTrackingTextFile(path));
     }

@@ -309,9 +309,9 @@ namespace TheDarkOwlLogger
             {
                 if (filename != null)
                 {
-                    // OpenOrCreate creates the file if it is missing; the text is written from the
-                    // start of the file with a line break appended.
-                    FileStream filestream = new FileStream(filename, FileMode.OpenOrCreate);
+                    // Create creates the file or empties the old one; the text is written with a
+                    // line break appended.
+                    FileStream filestream = new FileStream(filename, FileMode.Create);
                     StreamWriter streamwriter = new StreamWriter(filestream);
                     streamwriter.WriteLine(info);
                     streamwriter.Flush();
