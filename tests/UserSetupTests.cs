@@ -23,10 +23,10 @@ public class UserSetupTests : IDisposable
         MultyUser.ReadConfig();
     }
 
-    void WriteConfig(bool backupMirroring, string backupMirror, bool logging, string dbMirror)
+    void WriteConfig(bool backupMirroring, string backupMirror, bool logging, string dbMirror, string driveLetter = null)
     {
         File.WriteAllText(ConfigPath, "<?xml version=\"1.0\" standalone=\"yes\"?><pynakas><eggrafi>"
-            + "<Drive_Letter>" + drive + "</Drive_Letter><RootFolder_Container>Container</RootFolder_Container>"
+            + "<Drive_Letter>" + (driveLetter ?? drive) + "</Drive_Letter><RootFolder_Container>Container</RootFolder_Container>"
             + "<Enable_Backup_mirroring>" + backupMirroring + "</Enable_Backup_mirroring><BackupMirrorFolder>" + backupMirror + "</BackupMirrorFolder>"
             + "<EnableLogging>" + logging + "</EnableLogging><Enable_DB_Mirroring>false</Enable_DB_Mirroring>"
             + "<DBMirrorFolder>" + dbMirror + "</DBMirrorFolder></eggrafi></pynakas>");
@@ -117,19 +117,24 @@ public class UserSetupTests : IDisposable
     }
 
     [Fact]
-    public void EnabledLoggingWritesSavedTablesToTheLogFile()
+    public void EnabledLoggingWritesToTheLogFileUnderTheWorkingFolder()
     {
-        WriteConfig(false, "-", true, "-");
+        string workingFolder = Environment.CurrentDirectory;
+        Environment.CurrentDirectory = drive;
+        WriteConfig(false, "-", true, "-", ".");
         hydrobaseADO ado = new hydrobaseADO(true);
+        Environment.CurrentDirectory = workingFolder;
         string path = Path.Combine(TestFolder.Create(), "logged.hbt");
         ado.TableCreation(path, new[] { "_.id" }, "Tests");
         DataSet set = new DataSet();
         ado.AttachDataBaseinDataSet(set, path);
         ado.SaveTable(set, path, 0, "Tests");
+        ado.Search2(set, "id", "7", "logged", 0);
         Assert.Null(hydrobaseADO.GetPrimaryIndexes(null));
         NLog.LogManager.Flush();
         string log = File.ReadAllText(Directory.GetFiles(MainFolder + "\\System\\Logs", "Hydrobase_Log", SearchOption.AllDirectories)[0]);
         Assert.Contains("Saved Table logged  to " + path, log);
+        Assert.Contains("Searching For value 7 in id from Table logged", log);
         Assert.Contains("TRACE", log);
         NLog.LogManager.Configuration = null;
     }

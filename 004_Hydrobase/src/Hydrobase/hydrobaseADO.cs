@@ -71,7 +71,7 @@ namespace Hydrobase
                         // Logs go under the system folder, in Logs, then the product name, then
                         // Hydrobase_Log.
                         BaseClass.Logpath = System.IO.Path.Combine(MultyUser.GetSystemFolder(System.Environment.UserName), "Logs\\" + System.Windows.Forms.Application.ProductName + "\\Hydrobase_Log");
-                        NLog.Config.SimpleConfigurator.ConfigureForFileLogging(BaseClass.Logpath, NLog.LogLevel.Trace);
+                        NLog.Config.SimpleConfigurator.ConfigureForFileLogging(System.IO.Path.GetFullPath(BaseClass.Logpath), NLog.LogLevel.Trace);
                     }
                 }
             }
@@ -1052,7 +1052,7 @@ namespace Hydrobase
                     string text2 = text + "__" + cellname + " apotelesmata.xml";
                     if (BaseClass.logman != null)
                     {
-                        BaseClass.logman.Info(string.Format("Searching For value {0} in {1} from Table {0}  ", value, cellname, tSourceData.Tables[tableindex].TableName));
+                        BaseClass.logman.Info(string.Format("Searching For value {0} in {1} from Table {2}  ", value, cellname, tSourceData.Tables[tableindex].TableName));
                     }
                     // The temp folder is derived from the executing assembly's Location plus the
                     // user name. It is not the UsersTempDirectory set up in the constructor.
@@ -1088,7 +1088,7 @@ namespace Hydrobase
                     }
                     if (BaseClass.logman != null && dataTable != null)
                     {
-                        BaseClass.logman.Info(string.Format("Found value {0} in {1} from Table {0}  ", value, cellname, tSourceData.Tables[tableindex].TableName));
+                        BaseClass.logman.Info(string.Format("Found value {0} in {1} from Table {2}  ", value, cellname, tSourceData.Tables[tableindex].TableName));
                     }
                     dataTable.WriteXml(xmlTextWriter);
                     xmlTextWriter.Close();
@@ -1121,7 +1121,7 @@ namespace Hydrobase
                     string text2 = text + "__" + cellname + " apotelesmata.xml";
                     if (BaseClass.logman != null)
                     {
-                        BaseClass.logman.Info(string.Format("Searching For value {0} in {1} from Table {0}  ", value, cellname, tSourceData.Tables[tableindex].TableName));
+                        BaseClass.logman.Info(string.Format("Searching For value {0} in {1} from Table {2}  ", value, cellname, tSourceData.Tables[tableindex].TableName));
                     }
                     // The result file is written beside the executing assembly, under the user's
                     // name. Calls with the same table and column overwrite each other.
@@ -1152,7 +1152,7 @@ namespace Hydrobase
                     xmlTextWriter.Close();
                     if (BaseClass.logman != null && dataTable != null)
                     {
-                        BaseClass.logman.Info(string.Format("Found  value {0} in {1} from Table {0}  ", value, cellname, tSourceData.Tables[tableindex].TableName));
+                        BaseClass.logman.Info(string.Format("Found  value {0} in {1} from Table {2}  ", value, cellname, tSourceData.Tables[tableindex].TableName));
                     }
                     if (Grid != null && tTargetDataSet != null)
                     {
@@ -1179,7 +1179,7 @@ namespace Hydrobase
                 {
                     if (BaseClass.logman != null)
                     {
-                        BaseClass.logman.Info(string.Format("Searching For value {0} in {1} from Table {0}  ", value, cellname, tSourceData.Tables[tableindex].TableName));
+                        BaseClass.logman.Info(string.Format("Searching For value {0} in {1} from Table {2}  ", value, cellname, tSourceData.Tables[tableindex].TableName));
                     }
                     System.Data.DataTableCollection tables = tSourceData.Tables;
                     System.Data.DataTable dataTable;
@@ -1218,7 +1218,7 @@ namespace Hydrobase
                         }
                         if (BaseClass.logman != null && result != null)
                         {
-                            BaseClass.logman.Info(string.Format("Found  value {0} in {1} from Table {0}  ", value, cellname, tSourceData.Tables[tableindex].TableName));
+                            BaseClass.logman.Info(string.Format("Found  value {0} in {1} from Table {2}  ", value, cellname, tSourceData.Tables[tableindex].TableName));
                         }
                         // The returned collection is the source table's own Rows, not a copy.
                         result = dataTable.Rows;
@@ -1246,7 +1246,7 @@ namespace Hydrobase
                     tSourceData.CaseSensitive = casesensitive;
                     if (BaseClass.logman != null)
                     {
-                        BaseClass.logman.Info(string.Format("Searching For value {0} in {1} from Table {0}  ", value, cellname, tSourceData.Tables[tableindex].TableName));
+                        BaseClass.logman.Info(string.Format("Searching For value {0} in {1} from Table {2}  ", value, cellname, tSourceData.Tables[tableindex].TableName));
                     }
                     System.Data.DataTableCollection tables = tSourceData.Tables;
                     int i = 0;
@@ -1267,7 +1267,7 @@ namespace Hydrobase
                     }
                     if (BaseClass.logman != null && dataTable != null)
                     {
-                        BaseClass.logman.Info(string.Format("Found  value {0} in {1} from Table {0}  ", value, cellname, tSourceData.Tables[tableindex].TableName));
+                        BaseClass.logman.Info(string.Format("Found  value {0} in {1} from Table {2}  ", value, cellname, tSourceData.Tables[tableindex].TableName));
                     }
                     result = dataTable.Rows;
                 }
@@ -1291,7 +1291,7 @@ namespace Hydrobase
                     string path = System.IO.Path.GetDirectoryName(System.Reflection.Assembly.GetExecutingAssembly().Location) + "\\" + System.Environment.UserName;
                     if (BaseClass.logman != null)
                     {
-                        BaseClass.logman.Info(string.Format("Searching For value ending with  {0} in {1} from Table {0}  ", value, cellname, tSourceData.Tables[tableindex].TableName));
+                        BaseClass.logman.Info(string.Format("Searching For value ending with  {0} in {1} from Table {2}  ", value, cellname, tSourceData.Tables[tableindex].TableName));
                     }
                     this.backup.CreateFolder(path + "\\tmp");
                     System.Xml.XmlTextWriter xmlTextWriter = new System.Xml.XmlTextWriter(path + "\\tmp\\" + text2, System.Text.Encoding.UTF8);
@@ -1326,7 +1326,7 @@ namespace Hydrobase
                     xmlTextWriter.Close();
                     if (BaseClass.logman != null && dataTable != null)
                     {
-                        BaseClass.logman.Info(string.Format("Found ening with  value {0} in {1} from Table {0}  ", value, cellname, tSourceData.Tables[tableindex].TableName));
+                        BaseClass.logman.Info(string.Format("Found ening with  value {0} in {1} from Table {2}  ", value, cellname, tSourceData.Tables[tableindex].TableName));
                     }
                     if (Grid != null && tTargetDataSet != null)
                     {
@@ -1351,7 +1351,7 @@ namespace Hydrobase
                     string text2 = text + "__" + cellname + " apotelesmata.xml";
                     if (BaseClass.logman != null)
                     {
-                        BaseClass.logman.Info(string.Format("Searching For ending with value {0} in {1} from Table {0}  ", value, cellname, tSourceData.Tables[tableindex].TableName));
+                        BaseClass.logman.Info(string.Format("Searching For ending with value {0} in {1} from Table {2}  ", value, cellname, tSourceData.Tables[tableindex].TableName));
                     }
                     string path = System.IO.Path.GetDirectoryName(System.Reflection.Assembly.GetExecutingAssembly().Location) + "\\" + System.Environment.UserName;
                     this.backup.CreateFolder(path + "\\tmp");
@@ -1387,7 +1387,7 @@ namespace Hydrobase
                     xmlTextWriter.Close();
                     if (BaseClass.logman != null && dataTable != null)
                     {
-                        BaseClass.logman.Info(string.Format("Found ending with  value {0} in {1} from Table {0}  ", value, cellname, tSourceData.Tables[tableindex].TableName));
+                        BaseClass.logman.Info(string.Format("Found ending with  value {0} in {1} from Table {2}  ", value, cellname, tSourceData.Tables[tableindex].TableName));
                     }
                     if (Grid != null && tTargetDataSet != null)
                     {
@@ -1412,7 +1412,7 @@ namespace Hydrobase
                 {
                     if (BaseClass.logman != null)
                     {
-                        BaseClass.logman.Info(string.Format("Searching For ending with value {0} in {1} from Table {0}  ", value, cellname, tSourceData.Tables[tableindex].TableName));
+                        BaseClass.logman.Info(string.Format("Searching For ending with value {0} in {1} from Table {2}  ", value, cellname, tSourceData.Tables[tableindex].TableName));
                     }
                     System.Data.DataTableCollection tables = tSourceData.Tables;
                     int i = 0;
@@ -1445,7 +1445,7 @@ namespace Hydrobase
                     result = dataTable.Rows;
                     if (BaseClass.logman != null && dataTable != null)
                     {
-                        BaseClass.logman.Info(string.Format("Found end with  value {0} in {1} from Table {0}  ", value, cellname, tSourceData.Tables[tableindex].TableName));
+                        BaseClass.logman.Info(string.Format("Found end with  value {0} in {1} from Table {2}  ", value, cellname, tSourceData.Tables[tableindex].TableName));
                     }
                 }
             }
@@ -1469,7 +1469,7 @@ namespace Hydrobase
                     tSourceData.CaseSensitive = casesensitive;
                     if (BaseClass.logman != null)
                     {
-                        BaseClass.logman.Info(string.Format("Searching For end with value {0} in {1} from Table {0}  ", value, cellname, tSourceData.Tables[tableindex].TableName));
+                        BaseClass.logman.Info(string.Format("Searching For end with value {0} in {1} from Table {2}  ", value, cellname, tSourceData.Tables[tableindex].TableName));
                     }
                     System.Data.DataTableCollection tables = tSourceData.Tables;
                     int i = 0;
@@ -1500,7 +1500,7 @@ namespace Hydrobase
                     result = dataTable.Rows;
                     if (BaseClass.logman != null && result != null)
                     {
-                        BaseClass.logman.Info(string.Format("Found ending with  value {0} in {1} from Table {0}  ", value, cellname, tSourceData.Tables[tableindex].TableName));
+                        BaseClass.logman.Info(string.Format("Found ending with  value {0} in {1} from Table {2}  ", value, cellname, tSourceData.Tables[tableindex].TableName));
                     }
                 }
             }
@@ -1522,7 +1522,7 @@ namespace Hydrobase
                     string text2 = text + "__" + cellname + " apotelesmata.xml";
                     if (BaseClass.logman != null)
                     {
-                        BaseClass.logman.Info(string.Format("Searching For starting with value {0} in {1} from Table {0}  ", value, cellname, tSourceData.Tables[tableindex].TableName));
+                        BaseClass.logman.Info(string.Format("Searching For starting with value {0} in {1} from Table {2}  ", value, cellname, tSourceData.Tables[tableindex].TableName));
                     }
                     string path = System.IO.Path.GetDirectoryName(System.Reflection.Assembly.GetExecutingAssembly().Location) + "\\" + System.Environment.UserName;
                     this.backup.CreateFolder(path + "\\tmp");
@@ -1551,7 +1551,7 @@ namespace Hydrobase
                     xmlTextWriter.Close();
                     if (BaseClass.logman != null && dataTable != null)
                     {
-                        BaseClass.logman.Info(string.Format("Found starting with  value {0} in {1} from Table {0}  ", value, cellname, tSourceData.Tables[tableindex].TableName));
+                        BaseClass.logman.Info(string.Format("Found starting with  value {0} in {1} from Table {2}  ", value, cellname, tSourceData.Tables[tableindex].TableName));
                     }
                     if (Grid != null && tTargetDataSet != null)
                     {
@@ -1577,7 +1577,7 @@ namespace Hydrobase
                     string path = System.IO.Path.GetDirectoryName(System.Reflection.Assembly.GetExecutingAssembly().Location) + "\\" + System.Environment.UserName;
                     if (BaseClass.logman != null)
                     {
-                        BaseClass.logman.Info(string.Format("Searching For  starting with value {0} in {1} from Table {0}  ", value, cellname, tSourceData.Tables[tableindex].TableName));
+                        BaseClass.logman.Info(string.Format("Searching For  starting with value {0} in {1} from Table {2}  ", value, cellname, tSourceData.Tables[tableindex].TableName));
                     }
                     this.backup.CreateFolder(path + "\\tmp");
                     System.Xml.XmlTextWriter xmlTextWriter = new System.Xml.XmlTextWriter(path + "\\tmp\\" + text2, System.Text.Encoding.UTF8);
@@ -1603,7 +1603,7 @@ namespace Hydrobase
                     xmlTextWriter.Close();
                     if (BaseClass.logman != null && dataTable != null)
                     {
-                        BaseClass.logman.Info(string.Format("Found starting with  value {0} in {1} from Table {0}  ", value, cellname, tSourceData.Tables[tableindex].TableName));
+                        BaseClass.logman.Info(string.Format("Found starting with  value {0} in {1} from Table {2}  ", value, cellname, tSourceData.Tables[tableindex].TableName));
                     }
                     if (Grid != null && tTargetDataSet != null)
                     {
@@ -1628,7 +1628,7 @@ namespace Hydrobase
                 {
                     if (BaseClass.logman != null)
                     {
-                        BaseClass.logman.Info(string.Format("Searching For  starts with value {0} in {1} from Table {0}  ", value, cellname, tSourceData.Tables[tableindex].TableName));
+                        BaseClass.logman.Info(string.Format("Searching For  starts with value {0} in {1} from Table {2}  ", value, cellname, tSourceData.Tables[tableindex].TableName));
                     }
                     int i;
                     System.Data.DataTable dataTable = tSourceData.Tables[text];
@@ -1649,7 +1649,7 @@ namespace Hydrobase
                     result = dataTable.Rows;
                     if (BaseClass.logman != null && result != null)
                     {
-                        BaseClass.logman.Info(string.Format("Found starting  value {0} in {1} from Table {0}  ", value, cellname, tSourceData.Tables[tableindex].TableName));
+                        BaseClass.logman.Info(string.Format("Found starting  value {0} in {1} from Table {2}  ", value, cellname, tSourceData.Tables[tableindex].TableName));
                     }
                 }
             }
@@ -1673,7 +1673,7 @@ namespace Hydrobase
                     tSourceData.CaseSensitive = casesensitive;
                     if (BaseClass.logman != null)
                     {
-                        BaseClass.logman.Info(string.Format("Searching For value {0} in {1} from Table {0}  ", value, cellname, tSourceData.Tables[tableindex].TableName));
+                        BaseClass.logman.Info(string.Format("Searching For value {0} in {1} from Table {2}  ", value, cellname, tSourceData.Tables[tableindex].TableName));
                     }
                     int i;
                     System.Data.DataTable dataTable = tSourceData.Tables[text];
@@ -1696,7 +1696,7 @@ namespace Hydrobase
                 // This second log line runs even when the arguments above failed their null check.
                 if (BaseClass.logman != null)
                 {
-                    BaseClass.logman.Info(string.Format("Found value {0} in {1} from Table {0}  ", value, cellname, tSourceData.Tables[tableindex].TableName));
+                    BaseClass.logman.Info(string.Format("Found value {0} in {1} from Table {2}  ", value, cellname, tSourceData.Tables[tableindex].TableName));
                 }
             }
             catch (System.Exception e)
