@@ -165,9 +165,8 @@ public class WareFormASP : Page
         }
         catch (Exception ex)
         {
-           // This handler calls the same method again for the version, so a repeated failure
-           // recurses.
-           Bugger.TakeTheException2(ex, "WareFormsASP", GetWareFormsVersion());
+           // The version could not be read, so the report goes without one.
+           Bugger.TakeTheException2(ex, "WareFormsASP", null);
             return null;
         }
     }
