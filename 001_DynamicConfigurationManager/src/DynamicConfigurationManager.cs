@@ -38,6 +38,10 @@ namespace DynamicConfigurationManager
             _fsw = new FileSystemWatcher(Path.GetDirectoryName(_configFileName));
             _fsw.Filter = Path.GetFileName(_configFileName);
             _fsw.Changed += Fsw_Changed;
+            // An editor that saves by writing a new file and putting it in place of the old one
+            // raises Created or Renamed instead of Changed.
+            _fsw.Created += Fsw_Changed;
+            _fsw.Renamed += Fsw_Changed;
 
             // this is how we receive the notifications for config changes
             _fsw.EnableRaisingEvents = true;
@@ -48,15 +52,28 @@ namespace DynamicConfigurationManager
             // FileSystemWatcher can raise several Changed events for a single save, so the
             // sections may be refreshed and listeners notified more than once per edit.
             if (e.FullPath == _configFileName &&
-                (e.ChangeType == WatcherChangeTypes.Changed || e.ChangeType == WatcherChangeTypes.Created))
+                (e.ChangeType == WatcherChangeTypes.Changed || e.ChangeType == WatcherChangeTypes.Created || e.ChangeType == WatcherChangeTypes.Renamed))
             {
                 // Each section name from the file on disk is refreshed, so the next
                 // ConfigurationManager read of that section reloads it instead of using the cached
                 // copy.
-                var config = ConfigurationManager.OpenExeConfiguration(ConfigurationUserLevel.None);
-                foreach (ConfigurationSection section in config.Sections)
+                try
                 {
-                    ConfigurationManager.RefreshSection(section.SectionInformation.Name);
+                    var config = ConfigurationManager.OpenExeConfiguration(ConfigurationUserLevel.None);
+                    foreach (ConfigurationSection section in config.Sections)
+                    {
+                        ConfigurationManager.RefreshSection(section.SectionInformation.Name);
+                    }
+                }
+                // A file that the editor still holds, or has written only in part, fails to open
+                // or parse; its next write raises another event, and listeners wait for that one.
+                catch (ConfigurationErrorsException)
+                {
+                    return;
+                }
+                catch (IOException)
+                {
+                    return;
                 }
 
                 OnConfigurationChanged();
