@@ -96,15 +96,16 @@ public class LoggerTests
         string log = Path.Combine(TestFolder.Create(), "events");
         LogManager manager = new LogManager("Action", new[] { "Date", "Time", "User", "Type", "Action" });
         manager.CreateLOg(log);
-        manager.ReadLog(log);
         manager.AddEventtoLog(ActionType.Info.ToString(), "b saved the table");
+        manager.SaveLog(log);
+        manager = new LogManager("Action", new[] { "Date", "Time", "User", "Type", "Action" });
+        manager.ReadLog(log);
         manager.AddEventtoLog(ActionType.Warning.ToString(), "a opened the table");
         manager.SaveLog(log);
 
-        DataRow[] rows = LoadTable(log + XmlLog.fileExt).Rows.Cast<DataRow>().Where(r => r["Action"] as string != "-").ToArray();
+        DataRow[] rows = LoadTable(log + XmlLog.fileExt).Rows.Cast<DataRow>().Where(r => r["User"] as string == Environment.UserName).ToArray();
         Assert.Equal(new[] { "a opened the table", "b saved the table" }, rows.Select(r => r["Action"]));
         Assert.Equal(new[] { "Warning", "Info" }, rows.Select(r => r["Type"]));
-        Assert.Equal(Environment.UserName, rows[0]["User"]);
     }
 
     [Fact]
@@ -112,14 +113,13 @@ public class LoggerTests
     {
         string path = Path.Combine(TestFolder.Create(), "errors.xml");
         XmlErrorLog errors = new XmlErrorLog();
-        errors.CreateErrLog(path);
         errors.ReadErrorLog(path);
         object[] values = new object[XmlErrorLog.Cells.Length];
         values[0] = "Pumps";
         values[2] = "2026-12-13";
         errors.AddErrorLogRecord(values);
         errors.SaveErrorLog(path);
-        Assert.Contains("Pumps", LoadTable(path).Rows.Cast<DataRow>().Select(r => r["Application_Name"] as string));
+        Assert.Equal(new[] { "Pumps" }, LoadTable(path).Rows.Cast<DataRow>().Select(r => r["Application_Name"] as string).Where(name => !string.IsNullOrEmpty(name) && name != "-"));
 
         using (Form form = new Form())
         {

@@ -101,7 +101,19 @@ public class MailTests : IClassFixture<SmtpStandIn>
         string app = "Wrong" + Guid.NewGuid().ToString("N");
         WriteSettings(Library + "\\" + app + Logger.configfile, Row(app, "guess", "support@hydro.example"));
         new Logger(false, false, false, app);
-        Assert.Equal(-1, Logger.ReportBugtoMail(app, Trace(app)));
+        string trace = Trace(app);
+        Assert.Equal(-1, Logger.ReportBugtoMail(app, trace));
+        File.WriteAllText(trace, "the trace is free again");
+    }
+
+    [Fact]
+    public void LoggerWithoutSettingsMailsWithTheBuiltInOnes()
+    {
+        Logger logger = new Logger();
+        logger.mailserver = "localhost";
+        Logger.statGetConfig(null);
+        Assert.Equal("smtp.gmail.com", logger.mailserver);
+        Assert.Equal("support@bugmail.example", logger.mailaddress_to);
     }
 
     [Fact]

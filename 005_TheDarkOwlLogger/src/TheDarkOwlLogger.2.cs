@@ -41,6 +41,8 @@ namespace TheDarkOwlLogger
                 {
                     TheDarkOwlLogger.hbADO.TableCreation(tfilename + fileExt, Cells, "TheDarkOwlLogger - " + TheDarkOwlLogger.GetTheDarkOwlLoggerVersion());
                     filename = tfilename;
+                    // The log is loaded at once, so records added next have a table to go to.
+                    ReadLog(tfilename);
                 }
             }
             catch (Exception err)
@@ -58,6 +60,8 @@ namespace TheDarkOwlLogger
                 if (tfilename != null && File.Exists(tfilename + fileExt))
                 {
                     filename = tfilename;
+                    // A set that already holds this log's table would ignore the file's records.
+                    Log = new DataSet();
                     TheDarkOwlLogger.hbADO.AttachDataBaseinDataSet(Log, tfilename + fileExt, false, false);
                 }
             }
@@ -71,7 +75,7 @@ namespace TheDarkOwlLogger
         {
             try
             {
-                if (vals != null || Log.Tables.Count > 0 || Log.Tables[0] != null || vals.Length > 0 || vals.Length <= Log.Tables[0].Columns.Count || Log.Tables[0].Rows != null || Log.Tables[0].Rows.Count > 0)
+                if (vals != null && Log.Tables.Count > 0 && Log.Tables[0] != null && vals.Length > 0 && vals.Length <= Log.Tables[0].Columns.Count && (Log.Tables[0].Rows != null || Log.Tables[0].Rows.Count > 0))
                 {
                     Log.Tables[0].Rows.Add(vals);
                     // Each added row is saved at once under the last file name set by CreateErrLog
@@ -173,6 +177,9 @@ namespace TheDarkOwlLogger
                     // adds fileExt itself.
                     Tools.TableCreation(tfilename, Cells, "TheDarkOwlLogger - " + TheDarkOwlLogger.GetTheDarkOwlLoggerVersion());
                     filename = tfilename;
+                    // The log is loaded at once, so records added next have a table to go to.
+                    if (File.Exists(tfilename))
+                        ReadErrorLog(tfilename);
                 }
             }
             catch (Exception err)
@@ -365,6 +372,7 @@ namespace TheDarkOwlLogger
             {
                 if (!string.IsNullOrEmpty(LogsPathName))
                 {
+                    loadedlog = LogsPathName;
                     // An existing log is loaded as is; only a missing one gets a new file with the
                     // configured columns, and an existing file is never overwritten.
                     if (File.Exists(LogsPathName + ".xml"))
@@ -390,6 +398,7 @@ namespace TheDarkOwlLogger
             {
                 if (!string.IsNullOrEmpty(LogsPathName))
                 {
+                    loadedlog = LogsPathName;
                     if (File.Exists(LogsPathName + ".xml"))
                     {
                         xmlLoger.ReadLog(LogsPathName);
@@ -448,8 +457,7 @@ namespace TheDarkOwlLogger
                     cells[3] = actiontype;
                     cells[4] = action;
                     xmlLoger.AddLogRecord(cells);
-                    // loadedlog is passed here, so autosave writes to whatever path that field
-                    // holds, not the path used in CreateLOg or ReadLog.
+                    // loadedlog holds the path last given to CreateLOg or ReadLog.
                     if (autosave)
                         SaveLog(loadedlog);
                 }
@@ -491,7 +499,10 @@ namespace TheDarkOwlLogger
                     {
                         XmlElement element = null;
                         XmlDocument xmldoc = new XmlDocument();
-                        XmlTextWriter writer = new XmlTextWriter(filename, Encoding.UTF8);
+                        // The table is written to memory first, so a failed write leaves no
+                        // partial file and no open handle.
+                        MemoryStream buffer = new MemoryStream();
+                        XmlTextWriter writer = new XmlTextWriter(buffer, Encoding.UTF8);
                         // The document is declared standalone, with "pynakas" as the root element
                         // and one "eggrafi" template element holding one empty child per column
                         // name.
@@ -514,6 +525,7 @@ namespace TheDarkOwlLogger
                         writer.WriteComment(applicationandversion);
 
                         writer.Close();
+                        File.WriteAllBytes(filename, buffer.ToArray());
 
                         writer = null;
                         xmldoc = null;

@@ -35,7 +35,9 @@ namespace TheDarkOwlLogger
         const string csupp_email = "support@bugmail.example";
         const string cAusername = "reporter@bugmail.example";
         const string cgmail_srv = "smtp.gmail.com";
-        const string cAPassword = "<smtp-password>";
+        // The built-in account's password is read from the host program's appSettings, so the
+        // assembly holds none.
+        static readonly string cAPassword = System.Configuration.ConfigurationManager.AppSettings["TheDarkOwlLogger.Password"];
         const int cAPort = 587;
         public const string ErrorFolder = "ErrorLogs";
         public const string configfile = "_config.hbt";
@@ -128,6 +130,7 @@ namespace TheDarkOwlLogger
             this.UseCentralBugTrakingFile = false;
             CreateErrorFolder();
             AutoconfSelf = true;
+            pAutoconfSelf = AutoconfSelf;
             LoadContactSettings();
         }
 
@@ -992,6 +995,7 @@ namespace TheDarkOwlLogger
         /// </summary>
         public static int ReportBugtoMail(string Applicationname, string fileName)
         {
+            Attachment data = null;
             try
             {
                 // This reads the static Applicationame; the Applicationname parameter is never
@@ -1001,7 +1005,7 @@ namespace TheDarkOwlLogger
                 int res = 0;
                 MsgDialog msgdlg = new MsgDialog();
 
-                Attachment data = new Attachment(fileName);
+                data = new Attachment(fileName);
 
                 // MailAddress throws on a null or badly formed address, so a missing sender or
                 // recipient ends in -1.
@@ -1031,14 +1035,15 @@ namespace TheDarkOwlLogger
                     mclient.EnableSsl = true;
                     mclient.Credentials = ncrd;
                     mclient.Send(mailMsg);
-                    // The attachment is released only after a successful send, because Dispose
-                    // closes the file handle the attachment holds on the log.
+                    // Dispose closes the file handle the attachment holds on the log; the finally
+                    // below releases it when the mail is not sent.
                     data.Dispose();
                     res = 1;
                 }
                 return res;
             }
             catch (Exception ex) { reportbug(ex); return -1; }
+            finally { if (data != null) data.Dispose(); }
         }
 
         public int ReportBug2Mail(string applicationname, string fileName)
