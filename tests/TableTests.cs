@@ -107,6 +107,21 @@ public class TableTests
     }
 
     [Fact]
+    public void FailedSaveOrCreationLeavesNoBrokenFile()
+    {
+        hydrobaseADO ado = new hydrobaseADO();
+        string path = CreateRivers(ado);
+        string saved = File.ReadAllText(path);
+        Assert.Equal(-1, ado.SaveTable(LoadSet(ado, path), path, 5, "Tests 1.0"));
+        Assert.Equal(-1, ado.SaveTable(LoadSet(ado, path), path, 0, "Tests 1.0", "depth", enumSortType.Ascending));
+        Assert.Equal(saved, File.ReadAllText(path));
+
+        string lakes = Path.Combine(TestFolder.Create(), "lakes.hbt");
+        Assert.Equal(-1, ado.TableCreation(lakes, new[] { "lake name" }, "Tests 1.0"));
+        Assert.Equal(1, ado.TableCreation(lakes, Cells, "Tests 1.0"));
+    }
+
+    [Fact]
     public void DataBaseCreationMakesTheDatabaseFolder()
     {
         string parent = TestFolder.Create();

@@ -31,6 +31,7 @@ public class WebAndSdkTests
         set.Tables["springs"].Rows.Add("2", "Arethusa");
         asp.SaveTable(set, path, 0, "Web");
         Assert.Equal(2, set.Tables["springs"].Rows.Count);
+        Assert.Equal(-1, asp.SaveTable(set, path, 5, "Web"));
         Assert.Equal("Web", asp.FindApplicationInfo(path, 2));
 
         GridView grid = new GridView();

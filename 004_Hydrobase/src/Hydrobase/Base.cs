@@ -138,7 +138,10 @@ namespace Hydrobase
             {
                 if (filename != null && cellname != null && !File.Exists(filename))
                 {
-                    XmlTextWriter xmlTable = new XmlTextWriter(filename, Encoding.UTF8);
+                    // The table is written to memory first, so a failed write leaves no partial
+                    // file and no open handle.
+                    MemoryStream buffer = new MemoryStream();
+                    XmlTextWriter xmlTable = new XmlTextWriter(buffer, Encoding.UTF8);
                     // The true argument writes standalone="yes" into the XML declaration.
                     xmlTable.WriteStartDocument(true);
                     xmlTable.WriteStartElement(tabletag);
@@ -159,6 +162,7 @@ namespace Hydrobase
                     // end of the file.
                     xmlTable.WriteComment(applicationandversion);
                     xmlTable.Close();
+                    File.WriteAllBytes(filename, buffer.ToArray());
                     xmlTable = null;
                     xmld = null;
                     created = (1);
@@ -281,7 +285,10 @@ namespace Hydrobase
                 int index = -1;
                 if (tDtsData != null || path != null)
                 {
-                    XmlWriter tmpwriter = new XmlTextWriter(path, Encoding.UTF8);
+                    // The table is written to memory first, so the file keeps its old contents
+                    // when any step of the save fails.
+                    MemoryStream buffer = new MemoryStream();
+                    XmlWriter tmpwriter = new XmlTextWriter(buffer, Encoding.UTF8);
 
 
                     string instancename = Path.GetFileName(path);
@@ -317,6 +324,7 @@ namespace Hydrobase
                     // in-memory data always reflects what reached disk.
                     tDtsData.Clear();
                     tmpwriter.Close();
+                    File.WriteAllBytes(path, buffer.ToArray());
                     SaveTimeDateinfo(path);
                     if (logman != null)
                     {

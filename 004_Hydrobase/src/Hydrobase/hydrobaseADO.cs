@@ -848,7 +848,10 @@ namespace Hydrobase
             try
             {
                 int num = -1;
-                System.Xml.XmlWriter xmlWriter = new System.Xml.XmlTextWriter(path, System.Text.Encoding.UTF8);
+                // The table is written to memory first, so the file keeps its old contents when
+                // any step of the save fails.
+                System.IO.MemoryStream buffer = new System.IO.MemoryStream();
+                System.Xml.XmlWriter xmlWriter = new System.Xml.XmlTextWriter(buffer, System.Text.Encoding.UTF8);
                 if (tDtsData != null || path != null)
                 {
                     string fileName = System.IO.Path.GetFileName(path);
@@ -884,6 +887,7 @@ namespace Hydrobase
                     // after a save the in-memory rows are exactly those on disk.
                     tDtsData.Clear();
                     xmlWriter.Close();
+                    System.IO.File.WriteAllBytes(path, buffer.ToArray());
                     SaveTimeDateinfo(path);
                     if (BaseClass.logman != null)
                     {
@@ -909,7 +913,10 @@ namespace Hydrobase
             try
             {
                 int num = 0;
-                System.Xml.XmlWriter xmlWriter = new System.Xml.XmlTextWriter(path, System.Text.Encoding.UTF8);
+                // The table is written to memory first, so the file keeps its old contents when
+                // any step of the save fails.
+                System.IO.MemoryStream buffer = new System.IO.MemoryStream();
+                System.Xml.XmlWriter xmlWriter = new System.Xml.XmlTextWriter(buffer, System.Text.Encoding.UTF8);
                 if (tDtsData != null && path != null && sortCollumn != null)
                 {
                     string fileName = System.IO.Path.GetFileName(path);
@@ -942,6 +949,7 @@ namespace Hydrobase
                     xmlWriter.Flush();
                     tDtsData.Clear();
                     xmlWriter.Close();
+                    System.IO.File.WriteAllBytes(path, buffer.ToArray());
                     SaveTimeDateinfo(path);
                     AttachDataBaseinDataSet(ref tDtsData, path);
                     if (BaseClass.logman != null)
@@ -967,7 +975,10 @@ namespace Hydrobase
             try
             {
                 int num = 0;
-                System.Xml.XmlWriter xmlWriter = new System.Xml.XmlTextWriter(path, System.Text.Encoding.UTF8);
+                // The table is written to memory first, so the file keeps its old contents when
+                // any step of the save fails.
+                System.IO.MemoryStream buffer = new System.IO.MemoryStream();
+                System.Xml.XmlWriter xmlWriter = new System.Xml.XmlTextWriter(buffer, System.Text.Encoding.UTF8);
                 if (tDtsData != null && path != null && sortCollumn != null)
                 {
                     string fileName = System.IO.Path.GetFileName(path);
@@ -993,6 +1004,7 @@ namespace Hydrobase
                     xmlWriter.Flush();
                     tDtsData.Clear();
                     xmlWriter.Close();
+                    System.IO.File.WriteAllBytes(path, buffer.ToArray());
                     SaveTimeDateinfo(path);
                     AttachDataBaseinDataSet(ref tDtsData, path);
                     if (BaseClass.logman != null)
@@ -2059,7 +2071,10 @@ namespace Hydrobase
                 {
                     // The file is created only when it does not exist yet, and the method then
                     // returns 1. An existing file is left untouched and 0 is returned.
-                    System.Xml.XmlTextWriter xmlTextWriter = new System.Xml.XmlTextWriter(filename, System.Text.Encoding.UTF8);
+                    // The table is written to memory first, so a failed write leaves no partial
+                    // file and no open handle.
+                    System.IO.MemoryStream buffer = new System.IO.MemoryStream();
+                    System.Xml.XmlTextWriter xmlTextWriter = new System.Xml.XmlTextWriter(buffer, System.Text.Encoding.UTF8);
                     xmlTextWriter.WriteStartDocument(true);
                     xmlTextWriter.WriteStartElement(tabletag);
                     xmlElement = xmlDocument.CreateElement(recordtag);
@@ -2081,6 +2096,7 @@ namespace Hydrobase
                     // SaveTable places it.
                     xmlTextWriter.WriteComment(applicationandversion);
                     xmlTextWriter.Close();
+                    System.IO.File.WriteAllBytes(filename, buffer.ToArray());
                     xmlTextWriter = null;
                     xmlDocument = null;
                     result = 1;

@@ -379,9 +379,10 @@ namespace Hydrobase
             try
             {
                 int tmp = 0;
-                // The file is created before the null check, so an existing file at path is
-                // truncated even when tDtsData is null.
-                XmlWriter tmpXmlWriter = new XmlTextWriter(path, System.Text.Encoding.UTF8);
+                // The table is written to memory first, so the file keeps its old contents when
+                // any step of the save fails.
+                MemoryStream buffer = new MemoryStream();
+                XmlWriter tmpXmlWriter = new XmlTextWriter(buffer, System.Text.Encoding.UTF8);
                 if ((tDtsData != null) && (path != null))
                 {
                     string tmpfile = Path.GetFileName(path);
@@ -413,6 +414,7 @@ namespace Hydrobase
                     // base name.
                     tDtsData.Clear();
                     tmpXmlWriter.Close();
+                    File.WriteAllBytes(path, buffer.ToArray());
                     AttachDataBaseinDataSet(tDtsData, path);
                 }
                 return tmp;
@@ -828,7 +830,10 @@ namespace Hydrobase
                 // An existing file is never overwritten; that case returns 0.
                 if ((filename != null) && (cellname != null) && (!File.Exists(filename)))
                 {
-                    XmlTextWriter tmpwriter = new XmlTextWriter(filename, System.Text.Encoding.UTF8);
+                    // The table is written to memory first, so a failed write leaves no partial
+                    // file and no open handle.
+                    MemoryStream buffer = new MemoryStream();
+                    XmlTextWriter tmpwriter = new XmlTextWriter(buffer, System.Text.Encoding.UTF8);
                     tmpwriter.WriteStartDocument(true);
                     tmpwriter.WriteStartElement(tabletag);
                     element = xmldoc.CreateElement(recordtag);
@@ -850,6 +855,7 @@ namespace Hydrobase
                     // later finds it.
                     tmpwriter.WriteComment( applicationandversion);
                     tmpwriter.Close();
+                    File.WriteAllBytes(filename, buffer.ToArray());
                     tmpwriter = null;
                     xmldoc = null;
                     tmpresult = 1;
