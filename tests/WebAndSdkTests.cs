@@ -53,6 +53,7 @@ public class WebAndSdkTests
         string library = Path.GetDirectoryName(typeof(hydrobaseASP).Assembly.Location);
         Assert.True(File.Exists(library + "\\" + System.Environment.UserName + "\\tmp\\springs__name apotelesmata.xml"));
         Assert.Equal(1, results.Rows.Count);
+        Assert.Equal(2, found.Tables["springs"].Rows.Count);
 
         asp.MovePositionBetweenTwoCollumns(found.Tables["springs"], "_.id", "name");
         Assert.Equal("name", found.Tables["springs"].Columns[0].ColumnName);

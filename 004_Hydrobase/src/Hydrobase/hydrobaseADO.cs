@@ -1085,12 +1085,12 @@ namespace Hydrobase
                         }
                         i++;
                     }
-                    System.Data.DataTable dataTable = tables[i];
+                    System.Data.DataTable dataTable = tables[i].Copy();
                     // The column name is inserted into the expression unquoted and unescaped, so
                     // it has to be a name the DataTable expression syntax accepts as it stands.
                     dataTable.Select(cellname + " ='" + EscapeFilterValue(value) + "'");
-                    // The rows that do not match are removed from the source table itself, so
-                    // afterwards the caller's table holds only the matches. A row whose column is
+                    // The rows that do not match are removed from a copy of the table, so the
+                    // caller's table keeps all its rows. A row whose column is
                     // DBNull satisfies neither = nor <>, so it is never selected for removal and
                     // stays in the result.
                     System.Data.DataRow[] array = dataTable.Select(cellname + "<>'" + EscapeFilterValue(value) + "'");
@@ -1151,7 +1151,7 @@ namespace Hydrobase
                         }
                         i++;
                     }
-                    System.Data.DataTable dataTable = tables[i];
+                    System.Data.DataTable dataTable = tables[i].Copy();
                     dataTable.Select(cellname + " ='" + EscapeFilterValue(value) + "'");
                     System.Data.DataRow[] array = dataTable.Select(cellname + "<>'" + EscapeFilterValue(value) + "'");
                     for (int j = 0; j < array.Length; j++)
@@ -1220,8 +1220,9 @@ namespace Hydrobase
                     }
                     if (dataTable != null)
                     {
-                        // Matching uses the same in-place removal as Search, so tSourceData keeps
-                        // only the matching rows afterward.
+                        // Matching removes the other rows from a copy, as Search does, so
+                        // tSourceData keeps all its rows.
+                        dataTable = dataTable.Copy();
                         dataTable.Select(cellname + " ='" + EscapeFilterValue(value) + "'");
                         System.Data.DataRow[] array = dataTable.Select(cellname + "<>'" + EscapeFilterValue(value) + "'");
                         for (int j = 0; j < array.Length; j++)
@@ -1232,7 +1233,7 @@ namespace Hydrobase
                         {
                             BaseClass.logman.Info(string.Format("Found  value {0} in {1} from Table {2}  ", value, cellname, tSourceData.Tables[tableindex].TableName));
                         }
-                        // The returned collection is the source table's own Rows, not a copy.
+                        // The returned collection is the Rows of that copy.
                         result = dataTable.Rows;
                     }
                 }
@@ -1270,7 +1271,7 @@ namespace Hydrobase
                         }
                         i++;
                     }
-                    System.Data.DataTable dataTable = tables[i];
+                    System.Data.DataTable dataTable = tables[i].Copy();
                     dataTable.Select(cellname + " ='" + EscapeFilterValue(value) + "'");
                     System.Data.DataRow[] array = dataTable.Select(cellname + "<>'" + EscapeFilterValue(value) + "'");
                     for (int j = 0; j < array.Length; j++)
@@ -1318,7 +1319,7 @@ namespace Hydrobase
                         }
                         i++;
                     }
-                    System.Data.DataTable dataTable = tables[i];
+                    System.Data.DataTable dataTable = tables[i].Copy();
                     // LIKE '*value' is a suffix match. For example, with value AB, the row XAB
                     // stays and ABX is removed.
                     dataTable.Select(cellname + " LIKE '*" + EscapeFilterValue(value) + "'");
@@ -1379,9 +1380,9 @@ namespace Hydrobase
                         }
                         i++;
                     }
-                    System.Data.DataTable dataTable = tables[i];
+                    System.Data.DataTable dataTable = tables[i].Copy();
                     // The NOT(...) filter below picks the rows that lack the suffix, and those are
-                    // removed from the source table.
+                    // removed from the copy.
                     dataTable.Select(cellname + " LIKE '*" + EscapeFilterValue(value) + "'");
                     System.Data.DataRow[] array = dataTable.Select(string.Concat(new string[]
                     {
@@ -1436,8 +1437,8 @@ namespace Hydrobase
                         }
                         i++;
                     }
-                    System.Data.DataTable dataTable = tables[i];
-                    // The same suffix filter is used, so the source table in tSourceData is
+                    System.Data.DataTable dataTable = tables[i].Copy();
+                    // The same suffix filter is used, so the copy of the table in tSourceData is
                     // reduced to the matching rows.
                     dataTable.Select(cellname + " LIKE '*" + EscapeFilterValue(value) + "'");
                     System.Data.DataRow[] array = dataTable.Select(string.Concat(new string[]
@@ -1452,8 +1453,7 @@ namespace Hydrobase
                     {
                         dataTable.Rows.Remove(array[j]);
                     }
-                    // The returned collection is the live Rows of the source table, already
-                    // reduced to the matches, not a copy.
+                    // The returned collection is the Rows of the copy, reduced to the matches.
                     result = dataTable.Rows;
                     if (BaseClass.logman != null && dataTable != null)
                     {
@@ -1493,7 +1493,7 @@ namespace Hydrobase
                         }
                         i++;
                     }
-                    System.Data.DataTable dataTable = tables[i];
+                    System.Data.DataTable dataTable = tables[i].Copy();
                     // The NOT(...) filter's rows are removed, so only rows ending with the value
                     // remain.
                     dataTable.Select(cellname + " LIKE '*" + EscapeFilterValue(value) + "'");
@@ -1542,8 +1542,8 @@ namespace Hydrobase
                     xmlTextWriter.WriteStartDocument(true);
                     int i;
                     // The table is looked up by name directly. A missing name gives null, the
-                    // Select call throws, and the catch handles it.
-                    System.Data.DataTable dataTable = tSourceData.Tables[text];
+                    // Copy call throws, and the catch handles it.
+                    System.Data.DataTable dataTable = tSourceData.Tables[text].Copy();
                     // LIKE 'value*' is a prefix match. The NOT(...) form below selects the rows to
                     // remove. For example, with value AB, the row ABC stays and XAB is removed.
                     dataTable.Select(cellname + " LIKE '" + EscapeFilterValue(value) + "*'");
@@ -1595,9 +1595,9 @@ namespace Hydrobase
                     System.Xml.XmlTextWriter xmlTextWriter = new System.Xml.XmlTextWriter(path + "\\tmp\\" + text2, System.Text.Encoding.UTF8);
                     xmlTextWriter.WriteStartDocument(true);
                     int i;
-                    System.Data.DataTable dataTable = tSourceData.Tables[text];
+                    System.Data.DataTable dataTable = tSourceData.Tables[text].Copy();
                     // The NOT(...) filter below picks the rows that lack the prefix, and those are
-                    // removed in place.
+                    // removed from the copy.
                     dataTable.Select(cellname + " LIKE '" + EscapeFilterValue(value) + "*'");
                     System.Data.DataRow[] array = dataTable.Select(string.Concat(new string[]
                     {
@@ -1643,8 +1643,8 @@ namespace Hydrobase
                         BaseClass.logman.Info(string.Format("Searching For  starts with value {0} in {1} from Table {2}  ", value, cellname, tSourceData.Tables[tableindex].TableName));
                     }
                     int i;
-                    System.Data.DataTable dataTable = tSourceData.Tables[text];
-                    // The prefix filter reduces the named table itself, and its Rows are returned.
+                    System.Data.DataTable dataTable = tSourceData.Tables[text].Copy();
+                    // The prefix filter reduces a copy of the named table, and its Rows are returned.
                     dataTable.Select(cellname + " LIKE '" + EscapeFilterValue(value) + "*'");
                     System.Data.DataRow[] array = dataTable.Select(string.Concat(new string[]
                     {
@@ -1688,7 +1688,7 @@ namespace Hydrobase
                         BaseClass.logman.Info(string.Format("Searching For value {0} in {1} from Table {2}  ", value, cellname, tSourceData.Tables[tableindex].TableName));
                     }
                     int i;
-                    System.Data.DataTable dataTable = tSourceData.Tables[text];
+                    System.Data.DataTable dataTable = tSourceData.Tables[text].Copy();
                     // The prefix match runs under the case setting given to the data set above.
                     dataTable.Select(cellname + " LIKE '" + EscapeFilterValue(value) + "*'");
                     System.Data.DataRow[] array = dataTable.Select(string.Concat(new string[]

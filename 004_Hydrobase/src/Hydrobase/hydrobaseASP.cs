@@ -464,7 +464,7 @@ namespace Hydrobase
                         }
                     }
 
-                    DataTable tDataTable = datatableCollection[i];
+                    DataTable tDataTable = datatableCollection[i].Copy();
                     // cellname is inserted into the filter as given; only value is escaped, so a
                     // column name with spaces or operators has to be bracketed by the caller.
                     tDataTable.Select(cellname + " ='" + EscapeFilterValue(value) + "'");
@@ -518,15 +518,14 @@ namespace Hydrobase
                         }
                     }
 
-                    DataTable tDataTable = datatableCollection[i];
+                    DataTable tDataTable = datatableCollection[i].Copy();
                     tDataTable.Select(cellname + " ='" + EscapeFilterValue(value) + "'");
                     DataRow[] tRows = tDataTable.Select(cellname + "<>'" + EscapeFilterValue(value) + "'");
                     for (int j = 0; j < tRows.Length; j++)
                     {
                         tDataTable.Rows.Remove(tRows[j]);
                     }
-                    // This is the source table's own collection, so later changes to the table
-                    // show through it.
+                    // This is the collection of the searched copy; the source table keeps all its rows.
                     Row = tDataTable.Rows;
                 }
                 return Row;
@@ -570,7 +569,7 @@ namespace Hydrobase
                             break;
                         }
                     }
-                    DataTable tDataTable = datatableCollection[i];
+                    DataTable tDataTable = datatableCollection[i].Copy();
                     tDataTable.Select(cellname + " LIKE '*" + EscapeLikeValue(value) + "'");
                     // NOT (...) selects the rows to drop. Values are escaped with EscapeLikeValue
                     // so * or % typed by the user match literally.
@@ -626,7 +625,7 @@ namespace Hydrobase
                         }
                     }
 
-                    DataTable tDataTable = datatableCollection[i];
+                    DataTable tDataTable = datatableCollection[i].Copy();
                     tDataTable.Select(cellname + " LIKE '*" + EscapeLikeValue(value) + "'");
                     DataRow[] tRows = tDataTable.Select("NOT (" + cellname + " LIKE '*" + EscapeLikeValue(value) + "')");
                     for (int j = 0; j < tRows.Length; j++)
@@ -668,7 +667,7 @@ namespace Hydrobase
                     writer.WriteStartDocument(true);
 
                     DataTableCollection datatableCollection = tSourceData.Tables;
-                    DataTable tDataTable = datatableCollection[tTablename];
+                    DataTable tDataTable = datatableCollection[tTablename].Copy();
                     tDataTable.Select(cellname + " LIKE '" + EscapeLikeValue(value) + "*'");
                     DataRow[] tRows = tDataTable.Select("NOT (" + cellname + " LIKE '" + EscapeLikeValue(value) + "*')");
                     for (int j = 0; j < tRows.Length; j++)
@@ -705,7 +704,7 @@ namespace Hydrobase
                 if ((cellname != null) && (value != null) && (tTablename != null) && (tSourceData != null))
                 {
                     DataTableCollection datatableCollection = tSourceData.Tables;
-                    DataTable tDataTable = datatableCollection[tTablename];
+                    DataTable tDataTable = datatableCollection[tTablename].Copy();
                     tDataTable.Select(cellname + " LIKE '" + EscapeLikeValue(value) + "*'");
                     DataRow[] tRows = tDataTable.Select("NOT (" + cellname + " LIKE '" + EscapeLikeValue(value) + "*')");
                     for (int j = 0; j < tRows.Length; j++)
