@@ -139,6 +139,7 @@ public class TableTests
         DataRowCollection equal = ado.Search2(set, "sea", "Black", "rivers", 0);
         Assert.Equal(new[] { "Danube", "Dnieper" }, equal.Cast<DataRow>().Select(r => (string)r["river_name"]));
         Assert.Equal(3, set.Tables["rivers"].Rows.Count);
+        Assert.Null(ado.Search2(set, "sea", "Black", "lakes", 0, true));
 
         set = LoadSet(ado, path);
         DataRowCollection starts = ado.SeatchStartsWith2(set, "river_name", "Dn", "rivers", 0);

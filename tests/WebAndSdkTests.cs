@@ -54,6 +54,7 @@ public class WebAndSdkTests
         Assert.True(File.Exists(library + "\\" + System.Environment.UserName + "\\tmp\\springs__name apotelesmata.xml"));
         Assert.Equal(1, results.Rows.Count);
         Assert.Equal(2, found.Tables["springs"].Rows.Count);
+        Assert.Null(asp.Search2(found, "name", "Castalia", "lakes", 0));
 
         asp.MovePositionBetweenTwoCollumns(found.Tables["springs"], "_.id", "name");
         Assert.Equal("name", found.Tables["springs"].Columns[0].ColumnName);

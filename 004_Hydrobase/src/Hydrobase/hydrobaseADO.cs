@@ -1070,14 +1070,15 @@ namespace Hydrobase
                     // user name. It is not the UsersTempDirectory set up in the constructor.
                     string path = System.IO.Path.GetDirectoryName(System.Reflection.Assembly.GetExecutingAssembly().Location) + "\\" + System.Environment.UserName;
                     this.backup.CreateFolder(path + "\\tmp");
-                    System.Xml.XmlTextWriter xmlTextWriter = new System.Xml.XmlTextWriter(path + "\\tmp\\" + text2, System.Text.Encoding.UTF8);
+                    // The results are written to memory first, so a failed search holds no file open.
+                    System.IO.MemoryStream buffer = new System.IO.MemoryStream();
+                    System.Xml.XmlTextWriter xmlTextWriter = new System.Xml.XmlTextWriter(buffer, System.Text.Encoding.UTF8);
                     xmlTextWriter.WriteStartDocument(true);
                     System.Data.DataTableCollection tables = tSourceData.Tables;
                     int i = 0;
-                    // The scan stops one short of the last table. If no name matches, the last
-                    // table in the set is the one searched. With zero tables, tables[0] throws and
-                    // the catch below returns null.
-                    while (i < tables.Count - 1)
+                    // The scan covers every table. If no name matches, tables[i] throws and the
+                    // catch below returns null, so no other table is searched.
+                    while (i < tables.Count)
                     {
                         if (tables[i].TableName == text)
                         {
@@ -1104,6 +1105,7 @@ namespace Hydrobase
                     }
                     dataTable.WriteXml(xmlTextWriter);
                     xmlTextWriter.Close();
+                    System.IO.File.WriteAllBytes(path + "\\tmp\\" + text2, buffer.ToArray());
                     if (Grid != null && tTargetDataSet != null)
                     {
                         SendtoDataGrid(Grid, tTargetDataSet, path + "\\tmp\\" + text2, tableindex);
@@ -1139,11 +1141,13 @@ namespace Hydrobase
                     // name. Calls with the same table and column overwrite each other.
                     string path = System.IO.Path.GetDirectoryName(System.Reflection.Assembly.GetExecutingAssembly().Location) + "\\" + System.Environment.UserName;
                     this.backup.CreateFolder(path + "\\tmp");
-                    System.Xml.XmlTextWriter xmlTextWriter = new System.Xml.XmlTextWriter(path + "\\tmp\\" + text2, System.Text.Encoding.UTF8);
+                    // The results are written to memory first, so a failed search holds no file open.
+                    System.IO.MemoryStream buffer = new System.IO.MemoryStream();
+                    System.Xml.XmlTextWriter xmlTextWriter = new System.Xml.XmlTextWriter(buffer, System.Text.Encoding.UTF8);
                     xmlTextWriter.WriteStartDocument(true);
                     System.Data.DataTableCollection tables = tSourceData.Tables;
                     int i = 0;
-                    while (i < tables.Count - 1)
+                    while (i < tables.Count)
                     {
                         if (tables[i].TableName == text)
                         {
@@ -1162,6 +1166,7 @@ namespace Hydrobase
                     // the grid shows only the matching rows.
                     dataTable.WriteXml(xmlTextWriter);
                     xmlTextWriter.Close();
+                    System.IO.File.WriteAllBytes(path + "\\tmp\\" + text2, buffer.ToArray());
                     if (BaseClass.logman != null && dataTable != null)
                     {
                         BaseClass.logman.Info(string.Format("Found  value {0} in {1} from Table {2}  ", value, cellname, tSourceData.Tables[tableindex].TableName));
@@ -1196,7 +1201,7 @@ namespace Hydrobase
                     System.Data.DataTableCollection tables = tSourceData.Tables;
                     System.Data.DataTable dataTable;
                     // The table is chosen by name first, then by tableindex when that index is in
-                    // range, and only then by the name scan that falls back to the last table.
+                    // range, and only then by the name scan, which throws when no name matches.
                     if (tables.Contains(text))
                     {
                         dataTable = tables[text];
@@ -1208,7 +1213,7 @@ namespace Hydrobase
                     else
                     {
                         int i = 0;
-                        while (i < tables.Count - 1)
+                        while (i < tables.Count)
                         {
                             if (tables[i].TableName == text)
                             {
@@ -1263,7 +1268,7 @@ namespace Hydrobase
                     }
                     System.Data.DataTableCollection tables = tSourceData.Tables;
                     int i = 0;
-                    while (i < tables.Count - 1)
+                    while (i < tables.Count)
                     {
                         if (tables[i].TableName == text)
                         {
@@ -1307,11 +1312,13 @@ namespace Hydrobase
                         BaseClass.logman.Info(string.Format("Searching For value ending with  {0} in {1} from Table {2}  ", value, cellname, tSourceData.Tables[tableindex].TableName));
                     }
                     this.backup.CreateFolder(path + "\\tmp");
-                    System.Xml.XmlTextWriter xmlTextWriter = new System.Xml.XmlTextWriter(path + "\\tmp\\" + text2, System.Text.Encoding.UTF8);
+                    // The results are written to memory first, so a failed search holds no file open.
+                    System.IO.MemoryStream buffer = new System.IO.MemoryStream();
+                    System.Xml.XmlTextWriter xmlTextWriter = new System.Xml.XmlTextWriter(buffer, System.Text.Encoding.UTF8);
                     xmlTextWriter.WriteStartDocument(true);
                     System.Data.DataTableCollection tables = tSourceData.Tables;
                     int i = 0;
-                    while (i < tables.Count - 1)
+                    while (i < tables.Count)
                     {
                         if (tables[i].TableName == text)
                         {
@@ -1337,6 +1344,7 @@ namespace Hydrobase
                     }
                     dataTable.WriteXml(xmlTextWriter);
                     xmlTextWriter.Close();
+                    System.IO.File.WriteAllBytes(path + "\\tmp\\" + text2, buffer.ToArray());
                     if (BaseClass.logman != null && dataTable != null)
                     {
                         BaseClass.logman.Info(string.Format("Found ening with  value {0} in {1} from Table {2}  ", value, cellname, tSourceData.Tables[tableindex].TableName));
@@ -1368,11 +1376,13 @@ namespace Hydrobase
                     }
                     string path = System.IO.Path.GetDirectoryName(System.Reflection.Assembly.GetExecutingAssembly().Location) + "\\" + System.Environment.UserName;
                     this.backup.CreateFolder(path + "\\tmp");
-                    System.Xml.XmlTextWriter xmlTextWriter = new System.Xml.XmlTextWriter(path + "\\tmp\\" + text2, System.Text.Encoding.UTF8);
+                    // The results are written to memory first, so a failed search holds no file open.
+                    System.IO.MemoryStream buffer = new System.IO.MemoryStream();
+                    System.Xml.XmlTextWriter xmlTextWriter = new System.Xml.XmlTextWriter(buffer, System.Text.Encoding.UTF8);
                     xmlTextWriter.WriteStartDocument(true);
                     System.Data.DataTableCollection tables = tSourceData.Tables;
                     int i = 0;
-                    while (i < tables.Count - 1)
+                    while (i < tables.Count)
                     {
                         if (tables[i].TableName == text)
                         {
@@ -1398,6 +1408,7 @@ namespace Hydrobase
                     }
                     dataTable.WriteXml(xmlTextWriter);
                     xmlTextWriter.Close();
+                    System.IO.File.WriteAllBytes(path + "\\tmp\\" + text2, buffer.ToArray());
                     if (BaseClass.logman != null && dataTable != null)
                     {
                         BaseClass.logman.Info(string.Format("Found ending with  value {0} in {1} from Table {2}  ", value, cellname, tSourceData.Tables[tableindex].TableName));
@@ -1429,7 +1440,7 @@ namespace Hydrobase
                     }
                     System.Data.DataTableCollection tables = tSourceData.Tables;
                     int i = 0;
-                    while (i < tables.Count - 1)
+                    while (i < tables.Count)
                     {
                         if (tables[i].TableName == text)
                         {
@@ -1485,7 +1496,7 @@ namespace Hydrobase
                     }
                     System.Data.DataTableCollection tables = tSourceData.Tables;
                     int i = 0;
-                    while (i < tables.Count - 1)
+                    while (i < tables.Count)
                     {
                         if (tables[i].TableName == text)
                         {
@@ -1538,7 +1549,9 @@ namespace Hydrobase
                     }
                     string path = System.IO.Path.GetDirectoryName(System.Reflection.Assembly.GetExecutingAssembly().Location) + "\\" + System.Environment.UserName;
                     this.backup.CreateFolder(path + "\\tmp");
-                    System.Xml.XmlTextWriter xmlTextWriter = new System.Xml.XmlTextWriter(path + "\\tmp\\" + text2, System.Text.Encoding.UTF8);
+                    // The results are written to memory first, so a failed search holds no file open.
+                    System.IO.MemoryStream buffer = new System.IO.MemoryStream();
+                    System.Xml.XmlTextWriter xmlTextWriter = new System.Xml.XmlTextWriter(buffer, System.Text.Encoding.UTF8);
                     xmlTextWriter.WriteStartDocument(true);
                     int i;
                     // The table is looked up by name directly. A missing name gives null, the
@@ -1561,6 +1574,7 @@ namespace Hydrobase
                     }
                     dataTable.WriteXml(xmlTextWriter);
                     xmlTextWriter.Close();
+                    System.IO.File.WriteAllBytes(path + "\\tmp\\" + text2, buffer.ToArray());
                     if (BaseClass.logman != null && dataTable != null)
                     {
                         BaseClass.logman.Info(string.Format("Found starting with  value {0} in {1} from Table {2}  ", value, cellname, tSourceData.Tables[tableindex].TableName));
@@ -1592,7 +1606,9 @@ namespace Hydrobase
                         BaseClass.logman.Info(string.Format("Searching For  starting with value {0} in {1} from Table {2}  ", value, cellname, tSourceData.Tables[tableindex].TableName));
                     }
                     this.backup.CreateFolder(path + "\\tmp");
-                    System.Xml.XmlTextWriter xmlTextWriter = new System.Xml.XmlTextWriter(path + "\\tmp\\" + text2, System.Text.Encoding.UTF8);
+                    // The results are written to memory first, so a failed search holds no file open.
+                    System.IO.MemoryStream buffer = new System.IO.MemoryStream();
+                    System.Xml.XmlTextWriter xmlTextWriter = new System.Xml.XmlTextWriter(buffer, System.Text.Encoding.UTF8);
                     xmlTextWriter.WriteStartDocument(true);
                     int i;
                     System.Data.DataTable dataTable = tSourceData.Tables[text].Copy();
@@ -1613,6 +1629,7 @@ namespace Hydrobase
                     }
                     dataTable.WriteXml(xmlTextWriter);
                     xmlTextWriter.Close();
+                    System.IO.File.WriteAllBytes(path + "\\tmp\\" + text2, buffer.ToArray());
                     if (BaseClass.logman != null && dataTable != null)
                     {
                         BaseClass.logman.Info(string.Format("Found starting with  value {0} in {1} from Table {2}  ", value, cellname, tSourceData.Tables[tableindex].TableName));

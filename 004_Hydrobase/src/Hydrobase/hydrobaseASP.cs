@@ -449,14 +449,16 @@ namespace Hydrobase
                     // executing assembly's Location, in a tmp subfolder.
                     string path = Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location) + @"\" + Environment.UserName;
                     backup.CreateFolder(path + @"\tmp");
-                    XmlTextWriter writer = new XmlTextWriter(path + @"\tmp\" + savename, System.Text.Encoding.UTF8);
+                    // The results are written to memory first, so a failed search holds no file open.
+                    MemoryStream buffer = new MemoryStream();
+                    XmlTextWriter writer = new XmlTextWriter(buffer, System.Text.Encoding.UTF8);
                     writer.WriteStartDocument(true);
 
                     DataTableCollection datatableCollection = tSourceData.Tables;
                     int i = 0;
-                    // Stops one short of Count, so when no name matches, i ends on the last table
-                    // and that table is searched.
-                    for (i = 0; i < datatableCollection.Count - 1; i++)
+                    // When no name matches, i ends past the last table and the lookup below
+                    // throws, so no other table is searched.
+                    for (i = 0; i < datatableCollection.Count; i++)
                     {
                         if (datatableCollection[i].TableName == tTablename)
                         {
@@ -479,6 +481,7 @@ namespace Hydrobase
                     }
                     tDataTable.WriteXml(writer);
                     writer.Close();
+                    File.WriteAllBytes(path + @"\tmp\" + savename, buffer.ToArray());
                     if ((Grid != null) && (tTargetDataSet != null))
                     {
                         SendtoDataGrid(Grid, tTargetDataSet, path + @"\tmp\" + savename, tableindex);
@@ -510,7 +513,7 @@ namespace Hydrobase
                 {
                     DataTableCollection datatableCollection = tSourceData.Tables;
                     int i = 0;
-                    for (i = 0; i < datatableCollection.Count - 1; i++)
+                    for (i = 0; i < datatableCollection.Count; i++)
                     {
                         if (datatableCollection[i].TableName == tTablename)
                         {
@@ -557,12 +560,14 @@ namespace Hydrobase
                     string savename = tTablename + "__" + cellname + " apotelesmata.xml";
                     string path = Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location) + @"\" + Environment.UserName;
                     backup.CreateFolder(path + @"\tmp");
-                    XmlTextWriter writer = new XmlTextWriter(path + @"\tmp\" + savename, System.Text.Encoding.UTF8);
+                    // The results are written to memory first, so a failed search holds no file open.
+                    MemoryStream buffer = new MemoryStream();
+                    XmlTextWriter writer = new XmlTextWriter(buffer, System.Text.Encoding.UTF8);
                     writer.WriteStartDocument(true);
 
                     DataTableCollection datatableCollection = tSourceData.Tables;
                     int i = 0;
-                    for (i = 0; i < datatableCollection.Count - 1; i++)
+                    for (i = 0; i < datatableCollection.Count; i++)
                     {
                         if (datatableCollection[i].TableName == tTablename)
                         {
@@ -580,6 +585,7 @@ namespace Hydrobase
                     }
                     tDataTable.WriteXml(writer);
                     writer.Close();
+                    File.WriteAllBytes(path + @"\tmp\" + savename, buffer.ToArray());
                     if ((Grid != null) && (tTargetDataSet != null))
                     {
                         SendtoDataGrid(Grid, tTargetDataSet, path + @"\tmp\" + savename, tableindex);
@@ -617,7 +623,7 @@ namespace Hydrobase
 
                     DataTableCollection datatableCollection = tSourceData.Tables;
                     int i = 0;
-                    for (i = 0; i < datatableCollection.Count - 1; i++)
+                    for (i = 0; i < datatableCollection.Count; i++)
                     {
                         if (datatableCollection[i].TableName == tTablename)
                         {
@@ -663,7 +669,9 @@ namespace Hydrobase
                     string savename = tTablename + "__" + cellname + " apotelesmata.xml";
                     string path = Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location) + @"\" + Environment.UserName;
                     backup.CreateFolder(path + @"\tmp");
-                    XmlTextWriter writer = new XmlTextWriter(path + @"\tmp\" + savename, System.Text.Encoding.UTF8);
+                    // The results are written to memory first, so a failed search holds no file open.
+                    MemoryStream buffer = new MemoryStream();
+                    XmlTextWriter writer = new XmlTextWriter(buffer, System.Text.Encoding.UTF8);
                     writer.WriteStartDocument(true);
 
                     DataTableCollection datatableCollection = tSourceData.Tables;
@@ -676,6 +684,7 @@ namespace Hydrobase
                     }
                     tDataTable.WriteXml(writer);
                     writer.Close();
+                    File.WriteAllBytes(path + @"\tmp\" + savename, buffer.ToArray());
                     if ((Grid != null) && (tTargetDataSet != null))
                     {
                         SendtoDataGrid(Grid, tTargetDataSet, path + @"\tmp\" + savename, tableindex);
