@@ -128,6 +128,7 @@ public class WebAndSdkTests
         DataSet rivers = new DataSet("rivers"), lakes = new DataSet("lakes");
         sets.Add(rivers);
         sets.Add(lakes);
+        Assert.Equal(new[] { rivers, lakes }, sets.Cast<DataSet>());
         Assert.Equal(1, sets.IndexOf("lakes"));
         Assert.Same(lakes, sets.SelectDataSet("lakes"));
         Assert.Same(rivers, sets.SelectDataSet(0));
@@ -135,5 +136,7 @@ public class WebAndSdkTests
         Assert.False(sets.Contains(rivers));
         Assert.Equal(0, sets.IndexOf(lakes));
         Assert.Equal(-1, sets.IndexOf("rivers"));
+        sets.Clear();
+        Assert.Null(sets.SelectDataSet("lakes"));
     }
 }

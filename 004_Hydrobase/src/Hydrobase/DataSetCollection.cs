@@ -11,7 +11,8 @@ namespace Hydrobase
     public class DataSetCollection : CollectionBase
     {
 
-        private List<DataSet> List = new List<DataSet>();
+        // The base class's own list, so Count, Clear and foreach see the added data sets.
+        private new IList List { get { return base.List; } }
 
 
         public void Add(DataSet dataset)
@@ -138,7 +139,7 @@ namespace Hydrobase
                 DataSet returnset = null;
                 if (index >= 0)
                 {
-                    returnset = List[index];
+                    returnset = (DataSet)List[index];
                 }
                 return returnset;
 
