@@ -39,6 +39,7 @@ public class CryptographyTests
         DataSet loaded = new DataSet();
         crypto.AttachDataBaseinDataSet(loaded, encrypted);
         string decrypted = Path.Combine(dir, "wells2.hbt");
+        crypto.SaveDecryptedDataTable(loaded, decrypted, "wrong", 0, null, Cryptography.HashingAlogrithm.SHA384, Cryptography.CryptograhyAlgorithm.rijdael);
         crypto.SaveDecryptedDataTable(loaded, decrypted, "pass", 0, null, Cryptography.HashingAlogrithm.SHA384, Cryptography.CryptograhyAlgorithm.rijdael);
         DataSet back = new DataSet();
         crypto.AttachDataBaseinDataSet(back, decrypted);

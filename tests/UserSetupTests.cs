@@ -164,6 +164,7 @@ public class UserSetupTests : IDisposable
 
         string encrypted = Path.Combine(TestFolder.Create(), "wells.ehbts1");
         crypto.rijndael_SaveEncryptedDataTable(set, encrypted, "pass", 0, null, Cryptography.HashingAlogrithm.SHA1, true);
+        crypto.rijndael_SaveEncryptedDataTable(set, encrypted, "again", 0, null, Cryptography.HashingAlogrithm.SHA1, true);
         Assert.Equal(File.ReadAllText(encrypted), File.ReadAllText(Path.Combine(dbMirror, "wells.ehbts1")));
     }
 }

@@ -114,6 +114,12 @@ namespace Hydrobase
                     return "";
                 }
             }
+            // A wrong passphrase fails the padding check. The caller is told, so that a table is
+            // not saved with every value emptied.
+            catch (CryptographicException)
+            {
+                throw;
+            }
             catch (Exception f)
             {
                 BaseClass.errorhandling(f);
@@ -274,7 +280,7 @@ namespace Hydrobase
                     }
                     if (enablemirror)
                     {
-                        File.Copy(DEncrFileName, Path.Combine(MultyUser.GetDBMirroFolder(), Path.GetFileName(DEncrFileName)));
+                        File.Copy(DEncrFileName, Path.Combine(MultyUser.GetDBMirroFolder(), Path.GetFileName(DEncrFileName)), true);
                     }
 
                 }
@@ -287,10 +293,10 @@ namespace Hydrobase
 
         public void rijndael_SaveDecryptedFile(string DEncrFileName,string OrigFileName, string passphrase, HashingAlogrithm alogrithm)
         {
+            StreamWriter sw = null;
+            StreamReader sr = null;
             try
             {
-                StreamWriter sw = null;
-                StreamReader sr = null;
                 if ( DEncrFileName != null || passphrase != null || OrigFileName != null)
                 {
                     rijndael_KeyCreation(passphrase, alogrithm);
@@ -309,6 +315,12 @@ namespace Hydrobase
             catch (Exception f)
             {
                 BaseClass.errorhandling(f);
+            }
+            // A failed read or decrypt still closes both files.
+            finally
+            {
+                if (sw != null) sw.Dispose();
+                if (sr != null) sr.Dispose();
             }
         }
 
@@ -383,7 +395,7 @@ namespace Hydrobase
                     }
                     if (enablemirror)
                     {
-                        File.Copy(EncrFileName, Path.Combine(MultyUser.GetDBMirroFolder(),Path.GetFileName(EncrFileName)));
+                        File.Copy(EncrFileName, Path.Combine(MultyUser.GetDBMirroFolder(),Path.GetFileName(EncrFileName)), true);
                     }
 
                 }
@@ -397,10 +409,10 @@ namespace Hydrobase
         public void rijndael_SaveEncryptedFile(string EncrFileName, string OrigFileName,
             string passphrase, HashingAlogrithm alogrithm)
         {
+            StreamWriter sw = null;
+            StreamReader sr = null;
             try
             {
-                StreamWriter sw = null;
-                StreamReader sr = null;
                 if (EncrFileName != null || passphrase != null || OrigFileName != null)
                 {
                     rijndael_KeyCreation(passphrase, alogrithm);
@@ -417,6 +429,12 @@ namespace Hydrobase
             catch (Exception f)
             {
                 BaseClass.errorhandling(f);
+            }
+            // A failed read still closes both files.
+            finally
+            {
+                if (sw != null) sw.Dispose();
+                if (sr != null) sr.Dispose();
             }
         }
 
