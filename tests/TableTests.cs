@@ -51,6 +51,10 @@ public class TableTests
         Assert.Equal("river name", table.Columns["river_name"].Caption);
         Assert.Equal(new[] { 0 }, hydrobaseADO.GetPrimaryIndexes(table));
         Assert.Equal("Tests 1.0", ado.FindApplicationInfo(path, 2));
+
+        string streams = Path.Combine(TestFolder.Create(), "streams.hbt");
+        ado.TableCreation(streams, new[] { "stream_name", "_.id" }, "Tests 1.0");
+        Assert.Equal(new[] { 1 }, hydrobaseADO.GetPrimaryIndexes(Load(ado, streams)));
     }
 
     [Fact]

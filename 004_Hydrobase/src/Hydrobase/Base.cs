@@ -230,7 +230,9 @@ namespace Hydrobase
                             }
                             mygettable.Columns[i].Caption = mygettable.Columns[i].Caption.Replace("_", " ");
                         }
-                        mygettable.PrimaryKey = pk;
+                        // The empty slots of the other columns are left out, because a null would
+                        // end the key there.
+                        mygettable.PrimaryKey = Array.FindAll(pk, column => column != null);
 
                         // The loaded table is renamed to the file name up to its first dot, so
                         // "rivers.v2.hbt" becomes "rivers". A name with no dot gives pos = -1, and

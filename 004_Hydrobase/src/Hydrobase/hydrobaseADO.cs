@@ -112,7 +112,9 @@ namespace Hydrobase
                             // included, so a caption with underscores is displayed with spaces.
                             dataTable.Columns[i].Caption = dataTable.Columns[i].Caption.Replace("_", " ");
                         }
-                        dataTable.PrimaryKey = array;
+                        // The empty slots of the other columns are left out, because a null would end
+                        // the key there.
+                        dataTable.PrimaryKey = System.Array.FindAll(array, column => column != null);
                         // The record table is renamed to the file-name stem, for example Stock.xml
                         // becomes "Stock". That renamed name is how later lookups by table name
                         // find it.
@@ -161,7 +163,7 @@ namespace Hydrobase
                             }
                             dataTable.Columns[i].Caption = dataTable.Columns[i].Caption.Replace("_", " ");
                         }
-                        dataTable.PrimaryKey = array;
+                        dataTable.PrimaryKey = System.Array.FindAll(array, column => column != null);
                         tDataset.Tables[recordtag].TableName = fileName.Substring(0, num);
                         ConnectEventstoDataTable(tDataset.Tables[fileName.Substring(0, num)]);
                     }
@@ -202,7 +204,7 @@ namespace Hydrobase
                             }
                             dataTable.Columns[i].Caption = dataTable.Columns[i].Caption.Replace("_", " ");
                         }
-                        dataTable.PrimaryKey = array;
+                        dataTable.PrimaryKey = System.Array.FindAll(array, column => column != null);
                         tDataset.Tables[recordtag].TableName = text;
                         ConnectEventstoDataTable(tDataset.Tables[text]);
                         if (BaseClass.logman != null)
@@ -243,7 +245,7 @@ namespace Hydrobase
                             }
                             dataTable.Columns[i].Caption = dataTable.Columns[i].Caption.Replace("_", " ");
                         }
-                        dataTable.PrimaryKey = array;
+                        dataTable.PrimaryKey = System.Array.FindAll(array, column => column != null);
                         tDataset.Tables[recordtag].TableName = fileName.Substring(0, num);
                         ConnectEventstoDataTable(tDataset.Tables[fileName.Substring(0, num)]);
                         if (BaseClass.logman != null)
@@ -281,7 +283,7 @@ namespace Hydrobase
                             }
                             dataTable.Columns[i].Caption = dataTable.Columns[i].Caption.Replace("_", " ");
                         }
-                        dataTable.PrimaryKey = array;
+                        dataTable.PrimaryKey = System.Array.FindAll(array, column => column != null);
                         tDataset.Tables[recordtag].TableName = text;
                         ConnectEventstoDataTable(tDataset.Tables[text]);
                         if (BaseClass.logman != null)
@@ -378,7 +380,7 @@ namespace Hydrobase
                             }
                             dataTable.Columns[i].Caption = dataTable.Columns[i].Caption.Replace("_", " ");
                         }
-                        dataTable.PrimaryKey = array;
+                        dataTable.PrimaryKey = System.Array.FindAll(array, column => column != null);
                         tDataset.TableName = fileName.Substring(0, num);
                         if (BaseClass.logman != null)
                         {
@@ -414,7 +416,7 @@ namespace Hydrobase
                             }
                             dataTable.Columns[i].Caption = dataTable.Columns[i].Caption.Replace("_", " ");
                         }
-                        dataTable.PrimaryKey = array;
+                        dataTable.PrimaryKey = System.Array.FindAll(array, column => column != null);
                         tDataset.TableName = text;
                         if (BaseClass.logman != null)
                         {
@@ -456,7 +458,7 @@ namespace Hydrobase
                             }
                             dataTable.Columns[i].Caption = dataTable.Columns[i].Caption.Replace("_", " ");
                         }
-                        dataTable.PrimaryKey = array;
+                        dataTable.PrimaryKey = System.Array.FindAll(array, column => column != null);
                         // Clone copies only the schema, so tDataset gets the structure of the
                         // file's table without its rows.
                         tDataset.Tables.Add(dataTable.Clone());
@@ -498,7 +500,7 @@ namespace Hydrobase
                             }
                             dataTable.Columns[i].Caption = dataTable.Columns[i].Caption.Replace("_", " ");
                         }
-                        dataTable.PrimaryKey = array;
+                        dataTable.PrimaryKey = System.Array.FindAll(array, column => column != null);
                         dataTable.CaseSensitive = casesensitive;
                         if (connectDefEventhandlers)
                         {
