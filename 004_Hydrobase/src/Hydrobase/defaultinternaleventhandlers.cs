@@ -95,7 +95,7 @@ namespace Hydrobase
                             {
                                 if (vrow[corow].ItemArray[cl.Ordinal].Equals(Arr[cl.Ordinal]))
                                 {
-                                    pr_count[cl.Ordinal] = true;
+                                    pr_count[Array.IndexOf(vtable.PrimaryKey, cl)] = true;
                                 }
                             }
                         }
@@ -110,10 +110,10 @@ namespace Hydrobase
                         {
                             foreach (DataColumn cl in vtable.PrimaryKey)
                             {
-                                if ((Arr[cl.Ordinal] != null) ||
+                                if ((Arr[cl.Ordinal] != null) &&
                                     (Convert.ToString(Arr[cl.Ordinal]) != string.Empty))
                                 {
-                                   pr_end[cl.Ordinal]=true;
+                                   pr_end[Array.IndexOf(vtable.PrimaryKey, cl)]=true;
                                  
                                 }
                                
@@ -142,7 +142,7 @@ namespace Hydrobase
                                         else if ((Convert.ToString(otheros[p]) == null) || (Convert.ToString(otheros[p]) == string.Empty))
                                             otheros[p] = "-";
                                     }
-                                    ev.Row.ItemArray = Arr;
+                                    ev.Row.ItemArray = otheros;
                                     vtable.Rows.Add(ev.Row);
                                 }
                             }
