@@ -63,6 +63,10 @@ public class UserSetupTests : IDisposable
         File.WriteAllText(Path.Combine(database, "rivers.hbt"), "");
         File.WriteAllText(Path.Combine(database, "notes.txt"), "");
         Assert.Equal(new[] { Path.Combine(database, "rivers.hbt") }, MultyUser.GetTables(user, "water"));
+        Assert.Equal(new[] { "water" }, Array.ConvertAll(MultyUser.GetDataBasesNames(user), Path.GetFileName));
+
+        WriteConfig(false, "-", false, "-", "-");
+        Assert.EndsWith(":", MultyUser.GetDriveLetterofUsersMainFolder());
     }
 
     [Fact]
@@ -149,6 +153,9 @@ public class UserSetupTests : IDisposable
         string database = TestFolder.Create();
         File.WriteAllText(Path.Combine(database, "rivers.hbt"), "<pynakas />");
         string target = TestFolder.Create();
+        WriteConfig(true, Path.Combine(database, "rivers.hbt", "mirror"), false, dbMirror);
+        Assert.Null(new Maintenance_Backup().CreateBackupofDB(database, ".hbt", target, "water", false));
+        WriteConfig(true, backupMirror, false, dbMirror);
         string copy = new Maintenance_Backup().CreateBackupofDB(database, ".hbt", target, "water", false);
         Assert.StartsWith(backupMirror + "\\" + Maintenance_Backup.fakbackup + "\\water\\", copy);
         Assert.True(File.Exists(Path.Combine(copy, "rivers.hbt")));

@@ -519,7 +519,7 @@ namespace Hydrobase
                 String drive = null;
                 String ldrive = null;
                 int index;
-                if (set.Tables.Count > 0 || set.Tables[0] != null)
+                if (set.Tables.Count > 0 && set.Tables[0] != null)
                 {
                     index = set.Tables[0].Columns.IndexOf(HydrobaseConfTags[0]);
                     object[] objarr = set.Tables[0].Rows[0].ItemArray;
@@ -538,7 +538,7 @@ namespace Hydrobase
 
                         index = set.Tables[0].Columns.IndexOf(HydrobaseConfTags[0]);
                         objarr = set.Tables[0].Rows[0].ItemArray;
-                        ldrive = Convert.ToString(objarr[index]);
+                        ldrive = ldrive + ":";
                         objarr[index] = ldrive;
                         set.Tables[0].Rows[0].ItemArray = objarr;
                         SaveTable(set, Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location) + "\\" + ConfigFile, 0, "-");
@@ -568,13 +568,15 @@ namespace Hydrobase
                     // With no config loaded, a fresh config file is created holding one record of
                     // empty settings.
                     MultyUser.TableCreation(Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location) + "\\" + ConfigFile, HydrobaseConfTags, "  - ");
+                    // The new file is read into the set that the lines below fill in.
+                    ReadConfig();
                     index = set.Tables[0].Columns.IndexOf(HydrobaseConfTags[0]);
                     object[] objarr = set.Tables[0].Rows[0].ItemArray;
                     ldrive = Path.GetDirectoryName(Assembly.GetExecutingAssembly().CodeBase).Replace(@"file:\", "").Substring(0, Path.GetDirectoryName(Assembly.GetExecutingAssembly().CodeBase).Replace(@"file:\", "").IndexOf(":"));
 
                     objarr[index] = ldrive;
                     set.Tables[0].Rows[0].ItemArray = objarr;
-                    // Only this path appends the colon, so "C" becomes "C:".
+                    // The colon is appended, as for an unset drive above, so "C" becomes "C:".
                     drive = ldrive + ":";
                 }
 
@@ -800,9 +802,9 @@ namespace Hydrobase
                 String[] databasenames = null;
                 if (UserName != null)
                 {
-                    // Each database is a subfolder of the user's folder, and the full paths are
-                    // returned.
-                    databasenames = Directory.GetDirectories(RootFolder + "\\" + UserName);
+                    // Each database is a subfolder of the user's DataBases folder, and the full
+                    // paths are returned.
+                    databasenames = Directory.GetDirectories(GetUsersMainFolder(UserName) + "\\" + DataFolder);
                 }
                 return databasenames;
             }

@@ -145,9 +145,8 @@ namespace Hydrobase
                 else
                 {
                     Onoma = MultyUser.GetBackupMirroFolder();
-                    // This test passes whenever Onoma is non-null, whether or not the folder
-                    // exists.
-                    if ((Onoma != null) || (Directory.Exists(Onoma)))
+                    // An unavailable mirror folder stops the backup, and null is returned.
+                    if ((Onoma != null) && (Directory.Exists(Onoma)))
                     {
                         // The first copy goes to the normal target exactly as in the non-mirrored
                         // branch. In this branch it is never written to the NLog log.
@@ -255,7 +254,7 @@ namespace Hydrobase
                 else
                 {
                     Onoma = MultyUser.GetBackupMirroFolder();
-                    if ((Onoma != null) || (Directory.Exists(Onoma)))
+                    if ((Onoma != null) && (Directory.Exists(Onoma)))
                     {
                         if ((OriginalFolder != null) && (Directory.Exists(OriginalFolder)) && (TargetFolder != null) && (dbname != null))
                         {
