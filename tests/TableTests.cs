@@ -244,7 +244,7 @@ public class TableTests
 
         ado.MoveCelltoAnotherTable(source, target, "sea");
         Assert.False(source.Columns.Contains("sea"));
-        Assert.True(target.Columns.Contains("sea"));
+        Assert.Equal(new[] { "Mediterranean", "Black", "Black" }, target.Rows.Cast<DataRow>().Select(r => r["sea"]));
 
         ado.MovePositionBetweenTwoCollumns(source, "_.id", "river_name");
         Assert.Equal(new[] { "river_name", "_.id" }, source.Columns.Cast<DataColumn>().Select(c => c.ColumnName));

@@ -58,6 +58,9 @@ public class WebAndSdkTests
 
         asp.MovePositionBetweenTwoCollumns(found.Tables["springs"], "_.id", "name");
         Assert.Equal("name", found.Tables["springs"].Columns[0].ColumnName);
+        DataTable names = new DataTable("names");
+        asp.MoveCelltoAnotherTable(found.Tables["springs"], names, "name");
+        Assert.Equal(new[] { "Castalia", "Arethusa" }, names.Rows.Cast<DataRow>().Select(r => r["name"]));
         DataTable upgraded = new DataTable("springs");
         asp.UpgradeDataBase(set.Tables["springs"], upgraded);
         Assert.Equal(2, upgraded.Rows.Count);

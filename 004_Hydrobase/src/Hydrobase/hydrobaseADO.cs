@@ -779,11 +779,26 @@ namespace Hydrobase
                 if (Source != null && Target != null && ColumnName != null)
                 {
                     System.Data.DataColumn dataColumn = Source.Columns[ColumnName];
+                    // The values are kept first, and Target's rows take them in row order;
+                    // Target gets more rows if it has fewer.
+                    object[] values = new object[Source.Rows.Count];
+                    for (int i = 0; i < values.Length; i++)
+                    {
+                        values[i] = Source.Rows[i][dataColumn];
+                    }
                     Source.Columns.Remove(dataColumn);
                     // A DataColumn can belong to only one table, so it has to be removed from
                     // Source before Target can take it. The rows of Source lose that column's
                     // values.
                     Target.Columns.Add(dataColumn);
+                    for (int i = 0; i < values.Length; i++)
+                    {
+                        if (i == Target.Rows.Count)
+                        {
+                            Target.Rows.Add(Target.NewRow());
+                        }
+                        Target.Rows[i][dataColumn] = values[i];
+                    }
                     if (BaseClass.logman != null)
                     {
                         BaseClass.logman.Info(string.Format("Cell moved from {0} to {1}", Source.TableName, Target.TableName));

@@ -303,8 +303,23 @@ namespace Hydrobase
                     // The column is removed from Source before it is added to Target, because a
                     // DataColumn can belong to only one table at a time.
                     DataColumn tmpCahceDataColumn = Source.Columns[ColumnName];
+                    // The values are kept first, because removing the column drops them, and
+                    // Target's rows take them in row order; Target gets more rows if it has fewer.
+                    object[] tmpCacheValues = new object[Source.Rows.Count];
+                    for (int i = 0; i < tmpCacheValues.Length; i++)
+                    {
+                        tmpCacheValues[i] = Source.Rows[i][tmpCahceDataColumn];
+                    }
                     Source.Columns.Remove(tmpCahceDataColumn);
                     Target.Columns.Add(tmpCahceDataColumn);
+                    for (int i = 0; i < tmpCacheValues.Length; i++)
+                    {
+                        if (i == Target.Rows.Count)
+                        {
+                            Target.Rows.Add(Target.NewRow());
+                        }
+                        Target.Rows[i][tmpCahceDataColumn] = tmpCacheValues[i];
+                    }
                 }
             }
             catch (Exception ex)
