@@ -879,9 +879,8 @@ namespace TheDarkOwlLogger
                     values[11] = e.TargetSite.ToString();
                     values[12] = e.HelpLink;
                     values[13] = e.ToString();
-                    // This stores the type name of the Values collection, not the values inside
-                    // it.
-                    values[14] = e.Data.Values.ToString();
+                    // The values kept in the exception's Data are stored, separated by commas.
+                    values[14] = string.Join(", ", new System.Collections.ArrayList(e.Data.Values).ToArray());
 
                     xmlError.ReadErrorLog(Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location) + @"\\Logs\" +
                                              Ignored_erros_file + ".xml");
@@ -917,7 +916,7 @@ namespace TheDarkOwlLogger
                     values[11] = e.TargetSite.ToString();
                     values[12] = e.HelpLink;
                     values[13] = e.ToString();
-                    values[14] = e.Data.Values.ToString();
+                    values[14] = string.Join(", ", new System.Collections.ArrayList(e.Data.Values).ToArray());
 
                     // The existing records are read and the new one added before saving, so
                     // earlier entries are kept.
@@ -956,7 +955,7 @@ namespace TheDarkOwlLogger
                     values[11] = e.TargetSite.ToString();
                     values[12] = e.HelpLink;
                     values[13] = e.ToString();
-                    values[14] = e.Data.Values.ToString();
+                    values[14] = string.Join(", ", new System.Collections.ArrayList(e.Data.Values).ToArray());
 
                     xmlError.ReadErrorLog(filep);
                     xmlError.AddErrorLogRecord(values);

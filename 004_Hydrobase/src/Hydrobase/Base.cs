@@ -911,10 +911,9 @@ namespace Hydrobase
             try
             {
                 String dir = null;
-                if (UserName != null || AppName != null)
+                if (UserName != null && AppName != null)
                 {
-                    // The path is built even if AppName is null, because either argument being
-                    // non-null is enough.
+                    // Both names are needed, since a null user has no System folder.
                     dir = GetSystemFolder(UserName) + @"\" + AppName;
                     if (Directory.Exists(dir))
                     {

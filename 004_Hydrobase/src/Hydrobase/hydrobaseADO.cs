@@ -270,9 +270,9 @@ namespace Hydrobase
                     tDataset.ReadXml(stream);
                     string text = tablename;
                     System.Data.DataTable dataTable = tDataset.Tables[recordtag];
-                    dataTable.CaseSensitive = casesensitive;
                     if (dataTable != null)
                     {
+                        dataTable.CaseSensitive = casesensitive;
                         System.Data.DataColumn[] array = new System.Data.DataColumn[dataTable.Columns.Count];
                         for (int i = 0; i < dataTable.Columns.Count; i++)
                         {
@@ -759,7 +759,7 @@ namespace Hydrobase
                     System.Windows.Forms.DataGridViewColumnCollection columns = Grid.Columns;
                     foreach (System.Windows.Forms.DataGridViewColumn dataGridViewColumn in columns)
                     {
-                        if (dataGridViewColumn.Equals(prim))
+                        if (System.Array.Exists(prim, column => column != null && column.ColumnName == dataGridViewColumn.DataPropertyName))
                         {
                             dataGridViewColumn.Tag = TagPimKey;
                         }
@@ -1770,7 +1770,7 @@ namespace Hydrobase
                         if (dtsDbTable.Columns[i].ColumnName.StartsWith(FileTagPrimKey))
                         {
                             array[i] = dtsDbTable.Columns[i];
-                            dtsDbTable.Columns[i].Caption.Replace(FileTagPrimKey, "&");
+                            dtsDbTable.Columns[i].Caption = dtsDbTable.Columns[i].Caption.Replace(FileTagPrimKey, "&");
                         }
                     }
                     MarkPrimColumns(array, tDataGrd);
@@ -1817,7 +1817,7 @@ namespace Hydrobase
                         if (dtsDbTable.Columns[i].ColumnName.StartsWith(FileTagPrimKey))
                         {
                             array[i] = dtsDbTable.Columns[i];
-                            dtsDbTable.Columns[i].Caption.Replace(FileTagPrimKey, "&");
+                            dtsDbTable.Columns[i].Caption = dtsDbTable.Columns[i].Caption.Replace(FileTagPrimKey, "&");
                         }
                     }
                     MarkPrimColumns(array, tDataGrd);

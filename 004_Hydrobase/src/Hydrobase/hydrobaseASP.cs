@@ -758,7 +758,7 @@ namespace Hydrobase
             try
             {
                 int tmptableindex = 0;
-                if ((tDataGrd != null) || (dtsDbTable != null) || (path != null))
+                if ((tDataGrd != null) && (dtsDbTable != null) && (path != null))
                 {
                     if (TableIndex < 0)
                     {
