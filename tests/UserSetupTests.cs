@@ -173,5 +173,9 @@ public class UserSetupTests : IDisposable
         crypto.rijndael_SaveEncryptedDataTable(set, encrypted, "pass", 0, null, Cryptography.HashingAlogrithm.SHA1, true);
         crypto.rijndael_SaveEncryptedDataTable(set, encrypted, "again", 0, null, Cryptography.HashingAlogrithm.SHA1, true);
         Assert.Equal(File.ReadAllText(encrypted), File.ReadAllText(Path.Combine(dbMirror, "wells.ehbts1")));
+
+        string decrypted = Path.Combine(TestFolder.Create(), "wells.hbt");
+        crypto.rijndael_SaveDecryptedDataTable(set, decrypted, "again", 0, null, Cryptography.HashingAlogrithm.SHA1, true);
+        Assert.Equal(File.ReadAllText(decrypted), File.ReadAllText(Path.Combine(dbMirror, "wells.hbt")));
     }
 }

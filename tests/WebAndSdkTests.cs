@@ -53,6 +53,9 @@ public class WebAndSdkTests
         string library = Path.GetDirectoryName(typeof(hydrobaseASP).Assembly.Location);
         Assert.True(File.Exists(library + "\\" + System.Environment.UserName + "\\tmp\\springs__name apotelesmata.xml"));
         Assert.Equal(1, results.Rows.Count);
+        Assert.Single(asp.Search2(found, "name", "Arethusa", "springs", 0));
+        asp.SeatchStartsWith(found, "name", "Cas", "springs", new GridView(), new DataSet(), 0);
+        asp.SeatchEndsWith(found, "name", "usa", "springs", new GridView(), new DataSet(), 0);
         Assert.Equal(2, found.Tables["springs"].Rows.Count);
         Assert.Null(asp.Search2(found, "name", "Castalia", "lakes", 0));
 
