@@ -109,6 +109,20 @@ public class LoggerTests
     }
 
     [Fact]
+    public void XmlLogSkipsARecordLongerThanItsColumns()
+    {
+        string log = Path.Combine(TestFolder.Create(), "pumps");
+        XmlLog xmlLog = new XmlLog();
+        xmlLog.SortedByColumnName = "Action";
+        xmlLog.CreateErrLog(log, new[] { "Date", "Action" });
+        string own = Library + "\\" + Logger.ErrorFolder + "\\TheDarkOwlLogger_" + Logger.Error_File2;
+        string reported = File.Exists(own) ? File.ReadAllText(own) : "";
+        xmlLog.AddLogRecord(new object[] { "today", "pump started", "one value too many" });
+        Assert.Equal(reported, File.Exists(own) ? File.ReadAllText(own) : "");
+        Assert.DoesNotContain("pump started", File.ReadAllText(log + XmlLog.fileExt));
+    }
+
+    [Fact]
     public void XmlErrorLogAddsRecordsAndAttachesToAGrid()
     {
         string path = Path.Combine(TestFolder.Create(), "errors.xml");
