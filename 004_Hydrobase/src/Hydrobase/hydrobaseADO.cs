@@ -779,26 +779,14 @@ namespace Hydrobase
                 if (Source != null && Target != null && ColumnName != null)
                 {
                     System.Data.DataColumn dataColumn = Source.Columns[ColumnName];
-                    // The values are kept first, and Target's rows take them in row order;
-                    // Target gets more rows if it has fewer.
-                    object[] values = new object[Source.Rows.Count];
-                    for (int i = 0; i < values.Length; i++)
-                    {
-                        values[i] = Source.Rows[i][dataColumn];
-                    }
+                    // The values are kept first, and Target's rows take them in row order.
+                    object[] values = ColumnValues(Source, dataColumn);
                     Source.Columns.Remove(dataColumn);
                     // A DataColumn can belong to only one table, so it has to be removed from
                     // Source before Target can take it. The rows of Source lose that column's
                     // values.
                     Target.Columns.Add(dataColumn);
-                    for (int i = 0; i < values.Length; i++)
-                    {
-                        if (i == Target.Rows.Count)
-                        {
-                            Target.Rows.Add(Target.NewRow());
-                        }
-                        Target.Rows[i][dataColumn] = values[i];
-                    }
+                    FillColumn(Target, dataColumn, values);
                     if (BaseClass.logman != null)
                     {
                         BaseClass.logman.Info(string.Format("Cell moved from {0} to {1}", Source.TableName, Target.TableName));
@@ -808,6 +796,35 @@ namespace Hydrobase
             catch (System.Exception e)
             {
                 BaseClass.errorhandling(e);
+            }
+        }
+
+        /// <summary>
+        /// The values of column in the rows of table, in row order.
+        /// </summary>
+        internal static object[] ColumnValues(System.Data.DataTable table, System.Data.DataColumn column)
+        {
+            object[] values = new object[table.Rows.Count];
+            for (int i = 0; i < values.Length; i++)
+            {
+                values[i] = table.Rows[i][column];
+            }
+            return values;
+        }
+
+        /// <summary>
+        /// Writes values into column of the rows of table in row order, adding rows where table
+        /// has fewer.
+        /// </summary>
+        internal static void FillColumn(System.Data.DataTable table, System.Data.DataColumn column, object[] values)
+        {
+            for (int i = 0; i < values.Length; i++)
+            {
+                if (i == table.Rows.Count)
+                {
+                    table.Rows.Add(table.NewRow());
+                }
+                table.Rows[i][column] = values[i];
             }
         }
 

@@ -304,22 +304,11 @@ namespace Hydrobase
                     // DataColumn can belong to only one table at a time.
                     DataColumn tmpCahceDataColumn = Source.Columns[ColumnName];
                     // The values are kept first, because removing the column drops them, and
-                    // Target's rows take them in row order; Target gets more rows if it has fewer.
-                    object[] tmpCacheValues = new object[Source.Rows.Count];
-                    for (int i = 0; i < tmpCacheValues.Length; i++)
-                    {
-                        tmpCacheValues[i] = Source.Rows[i][tmpCahceDataColumn];
-                    }
+                    // Target's rows take them in row order.
+                    object[] tmpCacheValues = ColumnValues(Source, tmpCahceDataColumn);
                     Source.Columns.Remove(tmpCahceDataColumn);
                     Target.Columns.Add(tmpCahceDataColumn);
-                    for (int i = 0; i < tmpCacheValues.Length; i++)
-                    {
-                        if (i == Target.Rows.Count)
-                        {
-                            Target.Rows.Add(Target.NewRow());
-                        }
-                        Target.Rows[i][tmpCahceDataColumn] = tmpCacheValues[i];
-                    }
+                    FillColumn(Target, tmpCahceDataColumn, tmpCacheValues);
                 }
             }
             catch (Exception ex)
