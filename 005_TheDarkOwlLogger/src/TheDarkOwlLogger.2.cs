@@ -175,10 +175,12 @@ namespace TheDarkOwlLogger
                 {
                     // The name is used as is, with no extension appended, unlike XmlLog, which
                     // adds fileExt itself.
+                    bool created = !File.Exists(tfilename);
                     Tools.TableCreation(tfilename, Cells, "TheDarkOwlLogger - " + TheDarkOwlLogger.GetTheDarkOwlLoggerVersion());
                     filename = tfilename;
-                    // The log is loaded at once, so records added next have a table to go to.
-                    if (File.Exists(tfilename))
+                    // A log this call creates is loaded at once, so records added next have a
+                    // table to go to; an existing one is left for ReadErrorLog.
+                    if (created && File.Exists(tfilename))
                         ReadErrorLog(tfilename);
                 }
             }
