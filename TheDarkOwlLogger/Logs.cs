@@ -345,7 +345,7 @@ namespace TheDarkOwlLogger
     {
         private string loadedlog;
         private bool autosave;
-        private XmlLog xmlLoger = new XmlLog();
+        private XmlLog xmlLogger = new XmlLog();
         private string[] logcells;
         DateTime time = DateTime.Now;
         public string[] LogCells { get { return logcells; } set { logcells = value; } }
@@ -356,14 +356,14 @@ namespace TheDarkOwlLogger
         /// </summary>
         public LogManager(string SortedByColumnName, string[] Logcells)
         {
-            xmlLoger.SortedByColumnName = SortedByColumnName;
+            xmlLogger.SortedByColumnName = SortedByColumnName;
             logcells = Logcells;
 
         }
 
         public LogManager(string SortedByColumnName, string[] Logcells, bool tautosave)
         {
-            xmlLoger.SortedByColumnName = SortedByColumnName;
+            xmlLogger.SortedByColumnName = SortedByColumnName;
             logcells = Logcells;
             autosave = tautosave;
         }
@@ -379,11 +379,11 @@ namespace TheDarkOwlLogger
                     // configured columns, and an existing file is never overwritten.
                     if (File.Exists(LogsPathName + ".xml"))
                     {
-                        xmlLoger.ReadLog(LogsPathName);
+                        xmlLogger.ReadLog(LogsPathName);
                     }
                     else if (!string.IsNullOrEmpty(LogsPathName))
                     {
-                        xmlLoger.CreateErrLog(LogsPathName, LogCells);
+                        xmlLogger.CreateErrLog(LogsPathName, LogCells);
                     }
                 }
             }
@@ -403,11 +403,11 @@ namespace TheDarkOwlLogger
                     loadedlog = LogsPathName;
                     if (File.Exists(LogsPathName + ".xml"))
                     {
-                        xmlLoger.ReadLog(LogsPathName);
+                        xmlLogger.ReadLog(LogsPathName);
                     }
                     else if (!File.Exists(LogsPathName + ".xml") && !string.IsNullOrEmpty(LogsPathName))
                     {
-                        xmlLoger.CreateErrLog(LogsPathName, logcells);
+                        xmlLogger.CreateErrLog(LogsPathName, logcells);
                     }
                 }
             }
@@ -430,7 +430,7 @@ namespace TheDarkOwlLogger
                 {
                     // The first configured column is the sort key here, not the SortedByColumnName
                     // given to the constructor.
-                    xmlLoger.SaveLog(LogsPathName, LogCells[0]);
+                    xmlLogger.SaveLog(LogsPathName, LogCells[0]);
                 }
             }
             catch (Exception err)
@@ -443,7 +443,7 @@ namespace TheDarkOwlLogger
         {
             try
             {
-                if (xmlLoger.LogSet != null || actiontype != null || action != null)
+                if (xmlLogger.LogSet != null || actiontype != null || action != null)
                 {
                     // The timestamp is taken once, so the date and time cells describe the same
                     // instant.
@@ -458,7 +458,7 @@ namespace TheDarkOwlLogger
                     cells[2] = Environment.UserName;
                     cells[3] = actiontype;
                     cells[4] = action;
-                    xmlLoger.AddLogRecord(cells);
+                    xmlLogger.AddLogRecord(cells);
                     // loadedlog holds the path last given to CreateLOg or ReadLog.
                     if (autosave)
                         SaveLog(loadedlog);

@@ -63,7 +63,7 @@ namespace TheDarkOwlLogger
 
         internal static bool pUseCentralBugTrakingFile = false;
         internal bool UseCentralBugTrakingFile;
-        private static FileHandler filehundler = new FileHandler();
+        private static FileHandler filehandler = new FileHandler();
         private static Exception[] ignoredexce;
         private static IOException excfilenotfound = new IOException();
         private static UnauthorizedAccessException unauthexc = new UnauthorizedAccessException();
@@ -605,8 +605,8 @@ namespace TheDarkOwlLogger
                     sb.AppendLine("OS: " + System.Environment.OSVersion.VersionString + System.Environment.NewLine);
                     sb.AppendLine("Exception / Bug:" + System.Environment.NewLine);
                     sb.AppendLine(e.ToString());
-                    string q1 = sb.ToString();
-                    filehundler.SaveExceptioninfo(filep, q1);
+                    string entrytext = sb.ToString();
+                    filehandler.SaveExceptioninfo(filep, entrytext);
 
                     // This is a timed prompt; the value 6000 is passed to timeLimitedMessageBox
                     // along with the title and text.
@@ -630,13 +630,13 @@ namespace TheDarkOwlLogger
                 {
                     filep = Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location) + @"\" + ErrorFolder + @"\" +
                                 IsRuningFromTheApp + "_" + Error_File2;
-                    string q0 = null;
+                    string logtext = null;
                     // The whole existing log is read so the new entry can be checked against it
                     // and then appended.
-                    q0 = filehundler.ReadBugTrackingTextFile(filep);
+                    logtext = filehandler.ReadBugTrackingTextFile(filep);
                     StringBuilder sb = new StringBuilder();
                     StringBuilder sb1 = new StringBuilder();
-                    sb.Append(q0);
+                    sb.Append(logtext);
                     sb1.AppendLine("\n-----------------------------------------------------");
                     sb1.AppendLine(System.DateTime.Now.ToLongDateString() + " -" + DateTime.Now.ToShortTimeString());
                     sb1.AppendLine("Application Name: " + IsRuningFromTheApp);
@@ -645,15 +645,15 @@ namespace TheDarkOwlLogger
                     sb1.AppendLine("OS: " + System.Environment.OSVersion.VersionString + System.Environment.NewLine);
                     sb1.AppendLine("Exception / Bug:" + System.Environment.NewLine);
                     sb1.AppendLine(e.ToString());
-                    q0 = sb.ToString();
+                    logtext = sb.ToString();
                     // An entry is written, and the user asked to send it, only when this exact
                     // text isn't already in the file. Since the text includes the time to the
                     // minute, the same exception is reported only once within the same minute.
-                    if (q0.Contains(sb1.ToString()) == false)
+                    if (logtext.Contains(sb1.ToString()) == false)
                     {
                         sb.AppendLine(sb1.ToString());
-                        q0 = q0 + sb1.ToString();
-                        filehundler.SaveExceptioninfo(filep, q0);
+                        logtext = logtext + sb1.ToString();
+                        filehandler.SaveExceptioninfo(filep, logtext);
                         timeLimitedMessageBox askBox = new timeLimitedMessageBox(6000, IsRuningFromTheApp, "Do you want the bug report to be sent?", "OK");
 
                         if (askBox.ShowDialog() == DialogResult.OK)
@@ -718,8 +718,8 @@ namespace TheDarkOwlLogger
                     sb.AppendLine("OS: " + System.Environment.OSVersion.VersionString + System.Environment.NewLine);
                     sb.AppendLine("Exception / Bug:" + System.Environment.NewLine);
                     sb.AppendLine(e.ToString());
-                    string q1 = sb.ToString();
-                    filehundler.SaveExceptioninfo(filep, q1);
+                    string entrytext = sb.ToString();
+                    filehandler.SaveExceptioninfo(filep, entrytext);
 
                     // When hidemsgandDonothing is true, the entry is still written; only the
                     // prompt and the mail are skipped.
@@ -752,12 +752,12 @@ namespace TheDarkOwlLogger
                 {
                     filep = Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location) + @"\" + ErrorFolder + @"\" +
                                 IsRuningFromTheApp + "_" + Error_File2;
-                    string q0 = null;
+                    string logtext = null;
 
-                    q0 = filehundler.ReadBugTrackingTextFile(filep);
+                    logtext = filehandler.ReadBugTrackingTextFile(filep);
                     StringBuilder sb = new StringBuilder();
                     StringBuilder sb1 = new StringBuilder();
-                    sb.Append(q0);
+                    sb.Append(logtext);
                     sb1.AppendLine("\n-----------------------------------------------------");
                     sb1.AppendLine(System.DateTime.Now.ToLongDateString() + " -" + DateTime.Now.ToShortTimeString());
                     sb1.AppendLine("Application Name: " + IsRuningFromTheApp);
@@ -766,9 +766,9 @@ namespace TheDarkOwlLogger
                     sb1.AppendLine("OS: " + System.Environment.OSVersion.VersionString + System.Environment.NewLine);
                     sb1.AppendLine("Exception / Bug:" + System.Environment.NewLine);
                     sb1.AppendLine(e.ToString());
-                    q0 = sb.ToString();
-                    q0 = q0 + sb1.ToString();
-                    filehundler.SaveExceptioninfo(filep, q0);
+                    logtext = sb.ToString();
+                    logtext = logtext + sb1.ToString();
+                    filehandler.SaveExceptioninfo(filep, logtext);
 
                     if(hidemsgandDonothing == false)
                     {
@@ -1009,9 +1009,9 @@ namespace TheDarkOwlLogger
                 // MailAddress throws on a null or badly formed address, so a missing sender or
                 // recipient ends in -1.
                 MailAddress from = new MailAddress(TheDarkOwlLogger.tmailaddress_from);
-                MailAddress too = new MailAddress(TheDarkOwlLogger.tmailaddress_to);
+                MailAddress to = new MailAddress(TheDarkOwlLogger.tmailaddress_to);
 
-                mailMsg = new MailMessage(from, too);
+                mailMsg = new MailMessage(from, to);
                 // The dialog is shown before the send and is never closed here.
                 msgdlg.Show();
                 string mserver = null;
@@ -1073,9 +1073,9 @@ namespace TheDarkOwlLogger
                 // always go to its own file.
                 string Applicationame = "TheDarkOwlLogger";
                 string RuningVersionApp = GetTheDarkOwlLoggerVersion();
-                string q0 = null, q1;
+                string logtext = null, entrytext;
 
-                FileHandler filehundler = new FileHandler();
+                FileHandler filehandler = new FileHandler();
                 ArgumentNullException argexc = new ArgumentNullException();
                 IOException excfilenotfound = new IOException();
                 UnauthorizedAccessException unauthexc = new UnauthorizedAccessException();
@@ -1107,16 +1107,16 @@ namespace TheDarkOwlLogger
                         sb.AppendLine("OS: " + System.Environment.OSVersion.VersionString + System.Environment.NewLine);
                         sb.AppendLine("Exception / Bug:" + System.Environment.NewLine);
                         sb.AppendLine(e.ToString());
-                        q1 = sb.ToString();
-                        filehundler.SaveExceptioninfo(filep, q1);
+                        entrytext = sb.ToString();
+                        filehandler.SaveExceptioninfo(filep, entrytext);
                     }
                     else
                     {
                         filep = Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location) + @"\" + ErrorFolder + @"\" + Applicationame + "_BugTrace.txt";
-                        q0 = filehundler.ReadBugTrackingTextFile(filep);
+                        logtext = filehandler.ReadBugTrackingTextFile(filep);
                         StringBuilder sb = new StringBuilder();
                         StringBuilder sb1 = new StringBuilder();
-                        sb.Append(q0);
+                        sb.Append(logtext);
                         sb1.AppendLine("\n-----------------------------------------------------");
                         sb1.AppendLine(System.DateTime.Now.ToLongDateString() + " -" + DateTime.Now.ToShortTimeString());
                         sb1.AppendLine("Application Name: " + Applicationame);
@@ -1125,9 +1125,9 @@ namespace TheDarkOwlLogger
                         sb1.AppendLine("OS: " + System.Environment.OSVersion.VersionString + System.Environment.NewLine);
                         sb1.AppendLine("Exception / Bug:" + System.Environment.NewLine);
                         sb1.AppendLine(e.ToString());
-                        q0 = sb.ToString();
-                        q0 = q0 + sb1.ToString();
-                        filehundler.SaveExceptioninfo(filep, q0);
+                        logtext = sb.ToString();
+                        logtext = logtext + sb1.ToString();
+                        filehandler.SaveExceptioninfo(filep, logtext);
                     }
                     // The user is asked after every logged entry, whether or not it was a
                     // duplicate, because there is no check for repeats here.
@@ -1137,9 +1137,9 @@ namespace TheDarkOwlLogger
                         Attachment data = new Attachment(Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location) + @"\" + TheDarkOwlLogger.ErrorFolder + @"\" + Applicationame + "_BugTrace.txt");
 
                         MailAddress from = new MailAddress(cAusername);
-                        MailAddress too = new MailAddress(csupp_email);
+                        MailAddress to = new MailAddress(csupp_email);
 
-                        MailMessage msg = new MailMessage(from, too);
+                        MailMessage msg = new MailMessage(from, to);
                         string mserver = null;
                         msg.Subject = "[TheDarkOwlLogger: TheDarkOwlLogger Vers: ] " + GetTheDarkOwlLoggerVersion() + " " + Applicationame + GetTheDarkOwlLoggerVersion();
                         msg.Attachments.Add(data);
