@@ -70,8 +70,8 @@ namespace Hydrobase
         {
             try
             {
-                bool ecount3 = false;
-                bool no_end_col = false;
+                bool keytaken = false;
+                bool keyfilled = false;
 
                 if ((ev.Row.Table != null) || (ev.Row.Table.DataSet != null))
                 {
@@ -81,12 +81,12 @@ namespace Hydrobase
                     DataRowCollection vrow = vtable.Rows;
                     if ((hydrobaseADO.GetPrimaryIndexes(vtable) != null) || (vrow != null))
                     {
-                        bool[] pr_count = new bool[vtable.PrimaryKey.Length];
-                        bool[] pr_end=new bool[vtable.PrimaryKey.Length];
-                        for (int crp = 0; crp < pr_count.Length; crp++)
+                        bool[] pr_taken = new bool[vtable.PrimaryKey.Length];
+                        bool[] pr_filled=new bool[vtable.PrimaryKey.Length];
+                        for (int crp = 0; crp < pr_taken.Length; crp++)
                         {
-                            pr_count[crp] = false;
-                            pr_end[crp] = false;
+                            pr_taken[crp] = false;
+                            pr_filled[crp] = false;
 
                         }
                         foreach (DataColumn cl in vtable.PrimaryKey)
@@ -95,54 +95,54 @@ namespace Hydrobase
                             {
                                 if (vrow[corow].ItemArray[cl.Ordinal].Equals(Arr[cl.Ordinal]))
                                 {
-                                    pr_count[Array.IndexOf(vtable.PrimaryKey, cl)] = true;
+                                    pr_taken[Array.IndexOf(vtable.PrimaryKey, cl)] = true;
                                 }
                             }
                         }
-                        for (int o = 0; o < pr_count.Length; o++)
+                        for (int o = 0; o < pr_taken.Length; o++)
                         {
-                            if (pr_count[o])
+                            if (pr_taken[o])
                             {
-                                ecount3 = true;
+                                keytaken = true;
                             }
                         }
-                        if (!ecount3)
+                        if (!keytaken)
                         {
                             foreach (DataColumn cl in vtable.PrimaryKey)
                             {
                                 if ((Arr[cl.Ordinal] != null) &&
                                     (Convert.ToString(Arr[cl.Ordinal]) != string.Empty))
                                 {
-                                   pr_end[Array.IndexOf(vtable.PrimaryKey, cl)]=true;
+                                   pr_filled[Array.IndexOf(vtable.PrimaryKey, cl)]=true;
                                  
                                 }
                                
                             }
 
-                            for (int crp = 0; crp < pr_end.Length; crp++)
+                            for (int crp = 0; crp < pr_filled.Length; crp++)
                             {
-                                if (pr_end[crp])
+                                if (pr_filled[crp])
                                 {
-                                    no_end_col = true;
+                                    keyfilled = true;
                                 }
 
                             }
 
-                            if (no_end_col)
+                            if (keyfilled)
                             {
-                                object[] otheros = ev.Row.ItemArray;
+                                object[] rowvalues = ev.Row.ItemArray;
                                 if (Arr != null)
                                 {
-                                    for (int p = 0; p < otheros.Length; p++)
+                                    for (int p = 0; p < rowvalues.Length; p++)
                                     {
 
-                                        if (otheros[p] == null)
-                                            otheros[p] = "-";
+                                        if (rowvalues[p] == null)
+                                            rowvalues[p] = "-";
 
-                                        else if ((Convert.ToString(otheros[p]) == null) || (Convert.ToString(otheros[p]) == string.Empty))
-                                            otheros[p] = "-";
+                                        else if ((Convert.ToString(rowvalues[p]) == null) || (Convert.ToString(rowvalues[p]) == string.Empty))
+                                            rowvalues[p] = "-";
                                     }
-                                    ev.Row.ItemArray = otheros;
+                                    ev.Row.ItemArray = rowvalues;
                                     vtable.Rows.Add(ev.Row);
                                 }
                             }
