@@ -27,11 +27,11 @@ namespace HydroMultyUser
         public string GetHydroMultyUserVersion ()
         {
           try{
-          string hydroMultyUserCore = null;
+          string version = null;
           // This reads the version of the assembly holding this class, not of the host
           // application.
-          hydroMultyUserCore =  Assembly.GetExecutingAssembly().GetName().Version.ToString();
-          return hydroMultyUserCore;
+          version =  Assembly.GetExecutingAssembly().GetName().Version.ToString();
+          return version;
           }
           catch(Exception e)
             {

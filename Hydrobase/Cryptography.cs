@@ -172,11 +172,11 @@ namespace Hydrobase
                     _IV = new byte[16];
                     Kleidi = new byte[24];
 
-                    byte[] pew = Encoding.UTF8.GetBytes(passphrase);
+                    byte[] passphrasebytes = Encoding.UTF8.GetBytes(passphrase);
                     if (algorithm.Equals(HashingAlogrithm.SHA384))
                     {
                         SHA384Managed sha384 = new SHA384Managed();
-                        sha384.ComputeHash(pew);
+                        sha384.ComputeHash(passphrasebytes);
                         byte[] sha = sha384.Hash;
 
                         for (int i = 0; i < 24; i++)
@@ -195,7 +195,7 @@ namespace Hydrobase
                     else
                     {
                         SHA1Managed sha1 = new SHA1Managed();
-                        sha1.ComputeHash(pew);
+                        sha1.ComputeHash(passphrasebytes);
                         byte[] sha = sha1.Hash;
 
                         for (int i = 0; i < 24; i++)

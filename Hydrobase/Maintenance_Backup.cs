@@ -93,7 +93,7 @@ namespace Hydrobase
             string d, t;
             string[] Files;
             int Last, p;
-            string mox1 = null;
+            string dest = null;
             bool MirroIsSet;
             string Onoma; string OnomaF; string OnomaF2; string onoma3;
             try
@@ -102,7 +102,7 @@ namespace Hydrobase
                 // so that every copy made in this call gets the same name.
                 Hmeromhnia = System.DateTime.Today;
                 TWra = System.DateTime.Now;
-                mox1 = null;
+                dest = null;
                 MirroIsSet = MultyUser.CheckIfBackupIsMirrored();
                 if (!MirroIsSet)
                 {
@@ -117,8 +117,8 @@ namespace Hydrobase
                         // same minute get the same folder, and the later one overwrites the
                         // earlier files.
                         OnomaF = d.Replace("/", "-") + "-" + t.Replace(":", "_");
-                        mox1 = TargetFolder + "\\" + fakbackup + "\\" + dbname + "\\" + OnomaF;
-                        CreateFolder(mox1);
+                        dest = TargetFolder + "\\" + fakbackup + "\\" + dbname + "\\" + OnomaF;
+                        CreateFolder(dest);
                         // Only files directly inside the folder are copied; subfolders are not
                         // included.
                         Files = Directory.GetFiles(OriginalFolder);
@@ -127,14 +127,14 @@ namespace Hydrobase
                         {
                             // Cutting at OriginalFolder.Length keeps the leading separator. With
                             // OriginalFolder "C:\db" (length 5) and file "C:\db\a.mdb", the result
-                            // is "\a.mdb", which appended to mox1 gives mox1\a.mdb. This relies on
+                            // is "\a.mdb", which appended to dest gives dest\a.mdb. This relies on
                             // OriginalFolder having no trailing separator.
                             OnomaF2 = Files[p].Substring(Last, Files[p].Length - Last);
-                            CopyFile(Files[p], mox1 + OnomaF2);
+                            CopyFile(Files[p], dest + OnomaF2);
                         }
                         // The assembly's Location is a local path, so the log lands in the
                         // library's folder.
-                        SaveBackupLog(Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location), mox1);
+                        SaveBackupLog(Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location), dest);
                         System.Windows.Forms.MessageBox.Show("Backup succesfully  finished");
                         if (BaseClass.logman != null)
                         {
@@ -156,16 +156,16 @@ namespace Hydrobase
                             d = Hmeromhnia.Date.ToShortDateString();
                             t = TWra.ToShortTimeString();
                             OnomaF = d.Replace("/", "-") + "-" + t.Replace(":", "_");
-                            mox1 = TargetFolder + "\\" + fakbackup + "\\" + dbname + "\\" + OnomaF;
-                            CreateFolder(mox1);
+                            dest = TargetFolder + "\\" + fakbackup + "\\" + dbname + "\\" + OnomaF;
+                            CreateFolder(dest);
                             Files = Directory.GetFiles(OriginalFolder);
                             Last = OriginalFolder.Length;
                             for (p = 0; p < Files.Length; p++)
                             {
                                 OnomaF2 = Files[p].Substring(Last, Files[p].Length - Last);
-                                CopyFile(Files[p], mox1 + OnomaF2);
+                                CopyFile(Files[p], dest + OnomaF2);
                             }
-                            SaveBackupLog(Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location), mox1);
+                            SaveBackupLog(Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location), dest);
                             System.Windows.Forms.MessageBox.Show("Backup succesfully  finished");
                         }
                         // This changes only the local parameter; the caller's value is unaffected.
@@ -179,16 +179,16 @@ namespace Hydrobase
                             d = Hmeromhnia.Date.ToShortDateString();
                             t = TWra.ToShortTimeString();
                             OnomaF = d.Replace("/", "-") + "-" + t.Replace(":", "_");
-                            mox1 = Onoma + "\\" + fakbackup + "\\" + dbname + "\\" + OnomaF;
-                            CreateFolder(mox1);
+                            dest = Onoma + "\\" + fakbackup + "\\" + dbname + "\\" + OnomaF;
+                            CreateFolder(dest);
                             Files = Directory.GetFiles(OriginalFolder);
                             Last = OriginalFolder.Length;
                             for (p = 0; p < Files.Length; p++)
                             {
                                 onoma3 = Files[p].Substring(Last, Files[p].Length - Last);
-                                CopyFile(Files[p], mox1 + onoma3);
+                                CopyFile(Files[p], dest + onoma3);
                             }
-                            SaveBackupLog(Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location), mox1);
+                            SaveBackupLog(Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location), dest);
                             System.Windows.Forms.MessageBox.Show("Backup succesfully  finished");
                             if (BaseClass.logman != null)
                             {
@@ -203,7 +203,7 @@ namespace Hydrobase
                 BaseClass.errorhandling(exc);
                 return null;
             }
-            return mox1;
+            return dest;
         }
         /// <summary>
         /// Same as the overload above, except that the success message boxes appear only when
@@ -214,14 +214,14 @@ namespace Hydrobase
             string d, t;
             string[] Files;
             int Last, p;
-            string mox1 = null;
+            string dest = null;
             bool MirroIsSet;
             string Onoma; string OnomaF; string OnomaF2; string onoma3;
             try
             {
                 Hmeromhnia = System.DateTime.Today;
                 TWra = System.DateTime.Now;
-                mox1 = null;
+                dest = null;
                 MirroIsSet = MultyUser.CheckIfBackupIsMirrored();
                 if (!MirroIsSet)
                 {
@@ -231,16 +231,16 @@ namespace Hydrobase
                         d = Hmeromhnia.Date.ToShortDateString();
                         t = TWra.ToShortTimeString();
                         OnomaF = d.Replace("/", "-") + "-" + t.Replace(":", "_");
-                        mox1 = TargetFolder + "\\" + fakbackup + "\\" + dbname + "\\" + OnomaF;
-                        CreateFolder(mox1);
+                        dest = TargetFolder + "\\" + fakbackup + "\\" + dbname + "\\" + OnomaF;
+                        CreateFolder(dest);
                         Files = Directory.GetFiles(OriginalFolder);
                         Last = OriginalFolder.Length;
                         for (p = 0; p < Files.Length; p++)
                         {
                             OnomaF2 = Files[p].Substring(Last, Files[p].Length - Last);
-                            CopyFile(Files[p], mox1 + OnomaF2);
+                            CopyFile(Files[p], dest + OnomaF2);
                         }
-                        SaveBackupLog(Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location), mox1);
+                        SaveBackupLog(Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location), dest);
                         if (windowsshown)
                         {
                             System.Windows.Forms.MessageBox.Show("Backup succesfully  finished");
@@ -262,16 +262,16 @@ namespace Hydrobase
                             d = Hmeromhnia.Date.ToShortDateString();
                             t = TWra.ToShortTimeString();
                             OnomaF = d.Replace("/", "-") + "-" + t.Replace(":", "_");
-                            mox1 = TargetFolder + "\\" + fakbackup + "\\" + dbname + "\\" + OnomaF;
-                            CreateFolder(mox1);
+                            dest = TargetFolder + "\\" + fakbackup + "\\" + dbname + "\\" + OnomaF;
+                            CreateFolder(dest);
                             Files = Directory.GetFiles(OriginalFolder);
                             Last = OriginalFolder.Length;
                             for (p = 0; p < Files.Length; p++)
                             {
                                 OnomaF2 = Files[p].Substring(Last, Files[p].Length - Last);
-                                CopyFile(Files[p], mox1 + OnomaF2);
+                                CopyFile(Files[p], dest + OnomaF2);
                             }
-                            SaveBackupLog(Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location), mox1);
+                            SaveBackupLog(Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location), dest);
                             if (windowsshown)
                             {
                                 System.Windows.Forms.MessageBox.Show("Backup succesfully  finished");
@@ -284,16 +284,16 @@ namespace Hydrobase
                             d = Hmeromhnia.Date.ToShortDateString();
                             t = TWra.ToShortTimeString();
                             OnomaF = d.Replace("/", "-") + "-" + t.Replace(":", "_");
-                            mox1 = Onoma + "\\" + fakbackup + "\\" + dbname + "\\" + OnomaF;
-                            CreateFolder(mox1);
+                            dest = Onoma + "\\" + fakbackup + "\\" + dbname + "\\" + OnomaF;
+                            CreateFolder(dest);
                             Files = Directory.GetFiles(OriginalFolder);
                             Last = OriginalFolder.Length;
                             for (p = 0; p < Files.Length; p++)
                             {
                                 onoma3 = Files[p].Substring(Last, Files[p].Length - Last);
-                                CopyFile(Files[p], mox1 + onoma3);
+                                CopyFile(Files[p], dest + onoma3);
                             }
-                            SaveBackupLog(Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location), mox1);
+                            SaveBackupLog(Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location), dest);
                             if (windowsshown)
                             {
                                 System.Windows.Forms.MessageBox.Show("Backup succesfully  finished");
@@ -311,7 +311,7 @@ namespace Hydrobase
                 BaseClass.errorhandling(exc);
                 return null;
             }
-            return mox1;
+            return dest;
         }
 
         //*********************Recover Back up procedures******************

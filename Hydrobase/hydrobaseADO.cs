@@ -646,19 +646,19 @@ namespace Hydrobase
                 int num;
                 int num2;
                 string result = null;
-                string dataset = null;
+                string content = null;
                 StreamReader streamReader = new StreamReader(path);
-                dataset = streamReader.ReadToEnd();
+                content = streamReader.ReadToEnd();
                 streamReader.Close();
                 // Only pos 2 returns text. Any other value returns null.
                 if (pos == 1)
                 {
-                    num = dataset.IndexOf(CommentOpenTag);
+                    num = content.IndexOf(CommentOpenTag);
                     // The comment body lies between the two tags. For example, with the open tag
                     // at 100 and the close tag at 130, the length is 30 and the returned text
                     // starts after the open tag and runs for 30 minus the tag's length characters.
                     // A negative difference is flipped to positive.
-                    num2 = dataset.IndexOf(CommentCloseTag) - num;
+                    num2 = content.IndexOf(CommentCloseTag) - num;
                     if (num2 < 0)
                     {
                         num2 *= -1;
@@ -667,13 +667,13 @@ namespace Hydrobase
                 }
                 if (pos == 2)
                 {
-                    num = dataset.IndexOf(CommentOpenTag);
-                    num2 = dataset.IndexOf(CommentCloseTag) - num;
+                    num = content.IndexOf(CommentOpenTag);
+                    num2 = content.IndexOf(CommentCloseTag) - num;
                     if (num2 < 0)
                     {
                         num2 *= -1;
                     }
-                    return dataset.Substring(num + CommentOpenTag.Length, num2 - CommentOpenTag.Length);
+                    return content.Substring(num + CommentOpenTag.Length, num2 - CommentOpenTag.Length);
                 }
                 return result;
             }
@@ -1095,7 +1095,7 @@ namespace Hydrobase
                     // The result file name is built from the table and column names. For example,
                     // table Stock and column Qty give "Stock__Qty apotelesmata.xml". A second
                     // search on the same pair overwrites the earlier file.
-                    string text2 = text + "__" + cellname + " apotelesmata.xml";
+                    string resultfile = text + "__" + cellname + " apotelesmata.xml";
                     if (BaseClass.logman != null)
                     {
                         BaseClass.logman.Info(string.Format("Searching For value {0} in {1} from Table {2}  ", value, cellname, tSourceData.Tables[tableindex].TableName));
@@ -1139,12 +1139,12 @@ namespace Hydrobase
                     }
                     dataTable.WriteXml(xmlTextWriter);
                     xmlTextWriter.Close();
-                    System.IO.File.WriteAllBytes(path + "\\tmp\\" + text2, buffer.ToArray());
+                    System.IO.File.WriteAllBytes(path + "\\tmp\\" + resultfile, buffer.ToArray());
                     if (Grid != null && tTargetDataSet != null)
                     {
-                        SendtoDataGrid(Grid, tTargetDataSet, path + "\\tmp\\" + text2, tableindex);
+                        SendtoDataGrid(Grid, tTargetDataSet, path + "\\tmp\\" + resultfile, tableindex);
                     }
-                    result = path + "\\tmp\\" + text2;
+                    result = path + "\\tmp\\" + resultfile;
                 }
                 return result;
             }
@@ -1166,7 +1166,7 @@ namespace Hydrobase
                     // CaseSensitive is set on the data set before the filters run, so it affects
                     // the = and <> comparisons below.
                     tSourceData.CaseSensitive = casesensitive;
-                    string text2 = text + "__" + cellname + " apotelesmata.xml";
+                    string resultfile = text + "__" + cellname + " apotelesmata.xml";
                     if (BaseClass.logman != null)
                     {
                         BaseClass.logman.Info(string.Format("Searching For value {0} in {1} from Table {2}  ", value, cellname, tSourceData.Tables[tableindex].TableName));
@@ -1200,16 +1200,16 @@ namespace Hydrobase
                     // the grid shows only the matching rows.
                     dataTable.WriteXml(xmlTextWriter);
                     xmlTextWriter.Close();
-                    System.IO.File.WriteAllBytes(path + "\\tmp\\" + text2, buffer.ToArray());
+                    System.IO.File.WriteAllBytes(path + "\\tmp\\" + resultfile, buffer.ToArray());
                     if (BaseClass.logman != null && dataTable != null)
                     {
                         BaseClass.logman.Info(string.Format("Found  value {0} in {1} from Table {2}  ", value, cellname, tSourceData.Tables[tableindex].TableName));
                     }
                     if (Grid != null && tTargetDataSet != null)
                     {
-                        SendtoDataGrid(Grid, tTargetDataSet, path + "\\tmp\\" + text2, tableindex);
+                        SendtoDataGrid(Grid, tTargetDataSet, path + "\\tmp\\" + resultfile, tableindex);
                     }
-                    result = path + "\\tmp\\" + text2;
+                    result = path + "\\tmp\\" + resultfile;
                 }
                 return result;
             }
@@ -1339,7 +1339,7 @@ namespace Hydrobase
                 string text = tablename;
                 if (cellname != null && value != null && text != null && tSourceData != null && tTargetDataSet != null)
                 {
-                    string text2 = text + "__" + cellname + " apotelesmata.xml";
+                    string resultfile = text + "__" + cellname + " apotelesmata.xml";
                     string path = System.IO.Path.GetDirectoryName(System.Reflection.Assembly.GetExecutingAssembly().Location) + "\\" + System.Environment.UserName;
                     if (BaseClass.logman != null)
                     {
@@ -1378,14 +1378,14 @@ namespace Hydrobase
                     }
                     dataTable.WriteXml(xmlTextWriter);
                     xmlTextWriter.Close();
-                    System.IO.File.WriteAllBytes(path + "\\tmp\\" + text2, buffer.ToArray());
+                    System.IO.File.WriteAllBytes(path + "\\tmp\\" + resultfile, buffer.ToArray());
                     if (BaseClass.logman != null && dataTable != null)
                     {
                         BaseClass.logman.Info(string.Format("Found ening with  value {0} in {1} from Table {2}  ", value, cellname, tSourceData.Tables[tableindex].TableName));
                     }
                     if (Grid != null && tTargetDataSet != null)
                     {
-                        SendtoDataGrid(Grid, tTargetDataSet, path + "\\tmp\\" + text2, tableindex);
+                        SendtoDataGrid(Grid, tTargetDataSet, path + "\\tmp\\" + resultfile, tableindex);
                     }
                 }
             }
@@ -1403,7 +1403,7 @@ namespace Hydrobase
                 if (cellname != null && value != null && text != null && tSourceData != null && tTargetDataSet != null)
                 {
                     tSourceData.CaseSensitive = casesensitive;
-                    string text2 = text + "__" + cellname + " apotelesmata.xml";
+                    string resultfile = text + "__" + cellname + " apotelesmata.xml";
                     if (BaseClass.logman != null)
                     {
                         BaseClass.logman.Info(string.Format("Searching For ending with value {0} in {1} from Table {2}  ", value, cellname, tSourceData.Tables[tableindex].TableName));
@@ -1442,14 +1442,14 @@ namespace Hydrobase
                     }
                     dataTable.WriteXml(xmlTextWriter);
                     xmlTextWriter.Close();
-                    System.IO.File.WriteAllBytes(path + "\\tmp\\" + text2, buffer.ToArray());
+                    System.IO.File.WriteAllBytes(path + "\\tmp\\" + resultfile, buffer.ToArray());
                     if (BaseClass.logman != null && dataTable != null)
                     {
                         BaseClass.logman.Info(string.Format("Found ending with  value {0} in {1} from Table {2}  ", value, cellname, tSourceData.Tables[tableindex].TableName));
                     }
                     if (Grid != null && tTargetDataSet != null)
                     {
-                        SendtoDataGrid(Grid, tTargetDataSet, path + "\\tmp\\" + text2, tableindex);
+                        SendtoDataGrid(Grid, tTargetDataSet, path + "\\tmp\\" + resultfile, tableindex);
                     }
                 }
             }
@@ -1576,7 +1576,7 @@ namespace Hydrobase
                 string text = tablename;
                 if (cellname != null && value != null && text != null && tSourceData != null && tTargetDataSet != null)
                 {
-                    string text2 = text + "__" + cellname + " apotelesmata.xml";
+                    string resultfile = text + "__" + cellname + " apotelesmata.xml";
                     if (BaseClass.logman != null)
                     {
                         BaseClass.logman.Info(string.Format("Searching For starting with value {0} in {1} from Table {2}  ", value, cellname, tSourceData.Tables[tableindex].TableName));
@@ -1608,14 +1608,14 @@ namespace Hydrobase
                     }
                     dataTable.WriteXml(xmlTextWriter);
                     xmlTextWriter.Close();
-                    System.IO.File.WriteAllBytes(path + "\\tmp\\" + text2, buffer.ToArray());
+                    System.IO.File.WriteAllBytes(path + "\\tmp\\" + resultfile, buffer.ToArray());
                     if (BaseClass.logman != null && dataTable != null)
                     {
                         BaseClass.logman.Info(string.Format("Found starting with  value {0} in {1} from Table {2}  ", value, cellname, tSourceData.Tables[tableindex].TableName));
                     }
                     if (Grid != null && tTargetDataSet != null)
                     {
-                        SendtoDataGrid(Grid, tTargetDataSet, path + "\\tmp\\" + text2, tableindex);
+                        SendtoDataGrid(Grid, tTargetDataSet, path + "\\tmp\\" + resultfile, tableindex);
                     }
                 }
             }
@@ -1633,7 +1633,7 @@ namespace Hydrobase
                 if (cellname != null && value != null && text != null && tSourceData != null && tTargetDataSet != null)
                 {
                     tSourceData.CaseSensitive = casesensitive;
-                    string text2 = text + "__" + cellname + " apotelesmata.xml";
+                    string resultfile = text + "__" + cellname + " apotelesmata.xml";
                     string path = System.IO.Path.GetDirectoryName(System.Reflection.Assembly.GetExecutingAssembly().Location) + "\\" + System.Environment.UserName;
                     if (BaseClass.logman != null)
                     {
@@ -1663,14 +1663,14 @@ namespace Hydrobase
                     }
                     dataTable.WriteXml(xmlTextWriter);
                     xmlTextWriter.Close();
-                    System.IO.File.WriteAllBytes(path + "\\tmp\\" + text2, buffer.ToArray());
+                    System.IO.File.WriteAllBytes(path + "\\tmp\\" + resultfile, buffer.ToArray());
                     if (BaseClass.logman != null && dataTable != null)
                     {
                         BaseClass.logman.Info(string.Format("Found starting with  value {0} in {1} from Table {2}  ", value, cellname, tSourceData.Tables[tableindex].TableName));
                     }
                     if (Grid != null && tTargetDataSet != null)
                     {
-                        SendtoDataGrid(Grid, tTargetDataSet, path + "\\tmp\\" + text2, tableindex);
+                        SendtoDataGrid(Grid, tTargetDataSet, path + "\\tmp\\" + resultfile, tableindex);
                     }
                 }
             }
@@ -2081,7 +2081,7 @@ namespace Hydrobase
         {
             try
             {
-                string[] filenames = new string[]
+                string[] cellnames = new string[]
                 {
                     FileVersion,
                     BuildIDTag
@@ -2091,11 +2091,11 @@ namespace Hydrobase
                 {
                     // TableCreation writes nothing when the file already exists, so an existing
                     // version file is kept and its first row is overwritten and saved below.
-                    TableCreation(path + TableVersionIndo, filenames, "  ");
+                    TableCreation(path + TableVersionIndo, cellnames, "  ");
                     AttachDataBaseinDataSet(ref dataSet, path + TableVersionIndo);
                     System.Data.DataRow dataRow = dataSet.Tables[0].Rows[0];
                     object[] itemArray = dataRow.ItemArray;
-                    // Item 0 is the version and item 1 the build id, in the order of the filenames
+                    // Item 0 is the version and item 1 the build id, in the order of the cellnames
                     // array above.
                     itemArray[0] = version;
                     itemArray[1] = buildid;

@@ -302,13 +302,13 @@ namespace Hydrobase
                 {
                     // The column is removed from Source before it is added to Target, because a
                     // DataColumn can belong to only one table at a time.
-                    DataColumn tmpCahceDataColumn = Source.Columns[ColumnName];
+                    DataColumn tmpCacheDataColumn = Source.Columns[ColumnName];
                     // The values are kept first, because removing the column drops them, and
                     // Target's rows take them in row order.
-                    object[] tmpCacheValues = ColumnValues(Source, tmpCahceDataColumn);
-                    Source.Columns.Remove(tmpCahceDataColumn);
-                    Target.Columns.Add(tmpCahceDataColumn);
-                    FillColumn(Target, tmpCahceDataColumn, tmpCacheValues);
+                    object[] tmpCacheValues = ColumnValues(Source, tmpCacheDataColumn);
+                    Source.Columns.Remove(tmpCacheDataColumn);
+                    Target.Columns.Add(tmpCacheDataColumn);
+                    FillColumn(Target, tmpCacheDataColumn, tmpCacheValues);
                 }
             }
             catch (Exception ex)
@@ -746,7 +746,7 @@ namespace Hydrobase
         {
             try
             {
-                int tmptableindex = 0;
+                int tmpresult = 0;
                 if ((tDataGrd != null) && (dtsDbTable != null) && (path != null))
                 {
                     if (TableIndex < 0)
@@ -771,9 +771,9 @@ namespace Hydrobase
                         tDataGrd.Columns[i].HeaderText = tDataGrd.Columns[i].HeaderText.Replace("_", " ");
                     }
                     tDataGrd.DataBind();
-                    tmptableindex = 1;
+                    tmpresult = 1;
                 }
-                return tmptableindex;
+                return tmpresult;
             }
             catch (Exception ex)
             {
@@ -793,7 +793,7 @@ namespace Hydrobase
         {
             try
             {
-                int tmptableindex = 0;
+                int tmpresult = 0;
                 if ((tDataGrd != null) || (dtsDbTable != null) || (TableName != null))
                 {
                     if (TableIndex < 0)
@@ -813,10 +813,10 @@ namespace Hydrobase
                     {
                         tDataGrd.Columns[i].HeaderText = tDataGrd.Columns[i].HeaderText.Replace("_", " ");
                     }
-                    tmptableindex = 1;
+                    tmpresult = 1;
                     tDataGrd.DataBind();
                 }
-                return tmptableindex;
+                return tmpresult;
             }
             catch (Exception ex)
             {
