@@ -27,11 +27,9 @@ namespace HydroMultyUser
         public string GetHydroMultyUserVersion ()
         {
           try{
-          string version = null;
           // This reads the version of the assembly holding this class, not of the host
           // application.
-          version =  Assembly.GetExecutingAssembly().GetName().Version.ToString();
-          return version;
+          return Assembly.GetExecutingAssembly().GetName().Version.ToString();
           }
           catch(Exception e)
             {

@@ -146,10 +146,8 @@ namespace HydrobaseSDK
             // instead of an exception.
             try
             {
-                string sdkver = null;
                 // Reads the version of the assembly holding this code, not of the calling add-in.
-                sdkver = Assembly.GetExecutingAssembly().GetName().Version.ToString();
-                return sdkver;
+                return Assembly.GetExecutingAssembly().GetName().Version.ToString();
             }
             catch (Exception ex)
             {
