@@ -73,9 +73,6 @@ namespace Hydrobase
             }
             catch (Exception exp)
             {
-                StackOverflowException stackOverflow = new StackOverflowException();
-                exp.GetType();
-                stackOverflow.GetType();
             }
 
 
