@@ -321,7 +321,7 @@ namespace Hydrobase
             try
             {
                 int Last, p;
-                int MyRestult = 0;
+                int MyResult = 0;
                 Hmeromhnia = System.DateTime.Today;
                 TWra = System.DateTime.Now;
                 if (AppFolder == null)
@@ -346,14 +346,14 @@ namespace Hydrobase
                             CopyFile(Files[p], DBFolder + onoma.Substring(0, onoma.Length));
                         }
                         System.Windows.Forms.MessageBox.Show("Data base restored Succesfully");
-                        MyRestult = 1;
+                        MyResult = 1;
                         if (BaseClass.logman != null)
                         {
                             BaseClass.logman.Info(String.Format("backup Recovered "));
                         }
                     }
                 }
-                return MyRestult;
+                return MyResult;
             }
             catch (Exception exc)
             {
@@ -371,7 +371,7 @@ namespace Hydrobase
             try
             {
                 int Last, p;
-                int MyRestult = 0;
+                int MyResult = 0;
                 Hmeromhnia = System.DateTime.Today;
                 TWra = System.DateTime.Now;
                 if (AppFolder == null)
@@ -394,14 +394,14 @@ namespace Hydrobase
                         {
                             System.Windows.Forms.MessageBox.Show("Data base restored Succesfully");
                         }
-                        MyRestult = 1;
+                        MyResult = 1;
                         if (BaseClass.logman != null)
                         {
                             BaseClass.logman.Info(String.Format("backup Recovered "));
                         }
                     }
                 }
-                return MyRestult;
+                return MyResult;
             }
             catch (Exception exc)
             {
@@ -420,7 +420,7 @@ namespace Hydrobase
             {
                 int Last, p;
 
-                string MyRestult1= null;
+                string MyResult1= null;
                 Hmeromhnia = System.DateTime.Today;
                 TWra = System.DateTime.Now;
                 if (AppFolder == null)
@@ -442,10 +442,10 @@ namespace Hydrobase
                         // The message asks for a restart because the restore replaces the files on
                         // disk but does not reload any data already shown in the grid.
                         System.Windows.Forms.MessageBox.Show("Data base restored Succesfully \n if nothing shoup in DataGrid jst restart the application");
-                        MyRestult1 = DBFolder;
+                        MyResult1 = DBFolder;
                     }
                 }
-                return  MyRestult1;
+                return  MyResult1;
             }
             catch (Exception exc)
             {
@@ -463,7 +463,7 @@ namespace Hydrobase
             try
             {
                 int Last, p;
-                string MyRestult1 = null;
+                string MyResult1 = null;
                 Hmeromhnia = System.DateTime.Today;
                 TWra = System.DateTime.Now;
                 if (AppFolder == null)
@@ -486,10 +486,10 @@ namespace Hydrobase
                         {
                             System.Windows.Forms.MessageBox.Show("Data base restored Succesfully \n if nothing shoup in DataGrid jst restart the application") ;
                         }
-                        MyRestult1 = DBFolder;
+                        MyResult1 = DBFolder;
                     }
                  }
-                return MyRestult1;
+                return MyResult1;
             }
            catch (Exception exc)
             {

@@ -82,25 +82,25 @@ namespace HydrobaseSDK
             try
             {
                 
-                string pdid = null;
+                string plugindir = null;
                 // Must run first so that PluginsSettingsDir is set before it is read below.
                 FindSettingsDir();
                 if (plugname != null && SDKBase.PluginsSettingsDir != null)
                 {
                     if (Directory.Exists(SDKBase.PluginsSettingsDir + "\\" + plugname))
                     {
-                       pdid= SDKBase.PluginsSettingsDir + "\\" + plugname;
+                       plugindir= SDKBase.PluginsSettingsDir + "\\" + plugname;
                     }
                     else
                     {
                         CreatePluginsSettignsFolder(plugname);
                         // The path is returned even if creation failed, since
                         // CreatePluginsSettignsFolder reports errors without throwing.
-                        pdid = SDKBase.PluginsSettingsDir+ "\\" + plugname;
+                        plugindir = SDKBase.PluginsSettingsDir+ "\\" + plugname;
                     }
                 }
 
-                return pdid;
+                return plugindir;
             }
             catch (Exception ex)
             {
