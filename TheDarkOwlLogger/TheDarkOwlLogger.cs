@@ -1156,8 +1156,16 @@ namespace TheDarkOwlLogger
                             mclient.Port = cAPort;
                             mclient.EnableSsl = true;
                             mclient.Credentials = ncrd;
-                            mclient.Send(msg);
-                            data.Dispose();
+                            // A failed send still releases the bug trace file that the attachment
+                            // holds, so the next entry can be written.
+                            try
+                            {
+                                mclient.Send(msg);
+                            }
+                            finally
+                            {
+                                data.Dispose();
+                            }
                         }
                     }
                 }
