@@ -620,7 +620,8 @@ namespace Hydrobase
                     string savename = tTablename + "__" + cellname + " apotelesmata.xml";
                     string path = Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location) + @"\" + Environment.UserName;
                     // This opens and closes an empty result file under tmp without creating the
-                    // folder first, so a missing tmp folder makes this call throw and return null.
+                    // folder itself, so the folder is made first, as the other searches do.
+                    backup.CreateFolder(path + @"\tmp");
                     XmlTextWriter writer = new XmlTextWriter(path + @"\tmp\" + savename, System.Text.Encoding.UTF8);
                     writer.WriteStartDocument(true);
                     writer.Close();

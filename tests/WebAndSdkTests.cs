@@ -41,6 +41,10 @@ public class WebAndSdkTests
         DataSet found = new DataSet();
         asp.AttachDataBaseinDataSet(found, path);
         Assert.Single(asp.SeatchStartsWith2(found, "name", "Are", "springs", 0));
+        // The suffix search that returns rows needs no earlier search to have made the tmp folder.
+        string tmp = Path.Combine(Path.GetDirectoryName(typeof(hydrobaseASP).Assembly.Location), System.Environment.UserName, "tmp");
+        if (Directory.Exists(tmp)) Directory.Delete(tmp, true);
+        Assert.Single(asp.SeatchEndsWith2(found, "name", "usa", "springs", 0));
 
         GridView grid2 = new GridView();
         Assert.Equal(1, asp.SendtoDataGrid2(grid2, set, "springs", 0));
