@@ -232,6 +232,12 @@ public class TableTests
             // The default handlers fill an empty cell of a new record with "-".
             set.Tables["rivers"].Rows.Add("4", "", "North");
             Assert.Equal("-", set.Tables["rivers"].Rows[3]["river_name"]);
+
+            // A record made with NewRow is left for its caller to add.
+            DataRow row = set.Tables["rivers"].NewRow();
+            row.ItemArray = new object[] { "5", "Rhine", "North" };
+            set.Tables["rivers"].Rows.Add(row);
+            Assert.Equal(5, set.Tables["rivers"].Rows.Count);
         }
     }
 
