@@ -133,12 +133,12 @@ namespace Hydrobase
                     {
                         tDataset.ReadXml(tReader);
                     }
-                    string tmpfile = Path.GetFileName(path);
+                    string fileName = Path.GetFileName(path);
 
                     // The base name runs up to the first dot, so "Pumps.v2.xml" gives the table
                     // name "Pumps". A name without a dot makes Substring throw, and the catch
                     // reports it.
-                    int tmp = tmpfile.IndexOf(".");
+                    int tmp = fileName.IndexOf(".");
                     tmpDatatable = tDataset.Tables[recordtag];
                     if (tmpDatatable != null)
                     {
@@ -150,7 +150,7 @@ namespace Hydrobase
                         }
                         // Renaming frees the recordtag name, so a later file loaded into the same
                         // DataSet gets its own table instead of merging into this one.
-                        tDataset.Tables[recordtag].TableName = tmpfile.Substring(0, tmp);
+                        tDataset.Tables[recordtag].TableName = fileName.Substring(0, tmp);
                     }
                 }
             }
@@ -275,9 +275,9 @@ namespace Hydrobase
                 // only after an exception.
                 if (path != null)
                 {
-                    DateTime tmpDAte = File.GetLastWriteTime(path);
-                    tmp[0] = tmpDAte.ToLongDateString();
-                    tmp[1] = tmpDAte.ToLongTimeString();
+                    DateTime lastWriteTime = File.GetLastWriteTime(path);
+                    tmp[0] = lastWriteTime.ToLongDateString();
+                    tmp[1] = lastWriteTime.ToLongTimeString();
                 }
                 return tmp;
             }
@@ -389,11 +389,11 @@ namespace Hydrobase
                 XmlWriter tmpXmlWriter = new XmlTextWriter(buffer, System.Text.Encoding.UTF8);
                 if ((tDtsData != null) && (path != null))
                 {
-                    string tmpfile = Path.GetFileName(path);
-                    int tmpnumber = tmpfile.IndexOf(".");
+                    string fileName = Path.GetFileName(path);
+                    int dotindex = fileName.IndexOf(".");
                     // Index is looked up by base name before the rename below, so the return value
                     // reflects the table under its old name.
-                    tmp = tDtsData.Tables.IndexOf(tmpfile.Substring(0, tmpnumber));
+                    tmp = tDtsData.Tables.IndexOf(fileName.Substring(0, dotindex));
                     tmpXmlWriter.WriteStartDocument(true);
                     // Only -1 is brought back to 0; lower values still index out of range and
                     // reach the catch.
@@ -754,19 +754,19 @@ namespace Hydrobase
                     {
                         TableIndex++;
                     }
-                    string tmpfile = Path.GetFileName(path);
-                    int tmpnumber = tmpfile.IndexOf(".");
+                    string fileName = Path.GetFileName(path);
+                    int dotindex = fileName.IndexOf(".");
                     using (XmlReader tReader = CreateSafeXmlReader(path))
                     {
                         dtsDbTable.ReadXml(tReader);
                     }
                     // The table just read is taken to be the last one in the DataSet, and it is
                     // renamed to the file's base name so DataMember below can find it.
-                    dtsDbTable.Tables[dtsDbTable.Tables.Count - 1].TableName = tmpfile.Substring(0, tmpnumber);
+                    dtsDbTable.Tables[dtsDbTable.Tables.Count - 1].TableName = fileName.Substring(0, dotindex);
                     tDataGrd.DataSource = dtsDbTable;
                     // DataMember must equal the table name set above, otherwise binding fails with
                     // the table not found.
-                    tDataGrd.DataMember = tmpfile.Substring(0, tmpnumber);
+                    tDataGrd.DataMember = fileName.Substring(0, dotindex);
                     for (int i = 0; i < tDataGrd.Columns.Count; i++)
                     {
                         tDataGrd.Columns[i].HeaderText = tDataGrd.Columns[i].HeaderText.Replace("_", " ");
