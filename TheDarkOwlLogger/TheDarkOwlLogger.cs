@@ -65,7 +65,7 @@ namespace TheDarkOwlLogger
         internal bool UseCentralBugTrakingFile;
         private static FileHandler filehandler = new FileHandler();
         private static Exception[] ignoredexce;
-        private static IOException excfilenotfound = new IOException();
+        private static IOException ioexc = new IOException();
         private static UnauthorizedAccessException unauthexc = new UnauthorizedAccessException();
         private static InvalidOperationException invopException = new InvalidOperationException();
         private static System.Net.WebException webex = new System.Net.WebException();
@@ -270,13 +270,13 @@ namespace TheDarkOwlLogger
 
                     // Only the first row is read. If the table has no rows, Rows[0] throws and the
                     // catch below hands the error to reportbug.
-                    object[] rws = contSet.Tables[0].Rows[0].ItemArray;
-                    if (rws != null)
+                    object[] row = contSet.Tables[0].Rows[0].ItemArray;
+                    if (row != null)
                     {
                         // Column 0 is the sender's name and column 1 the sender's address,
                         // following the order in ContactDetails.
-                        tSenders_name= Convert.ToString(rws[0]);
-                        tmailaddress_from = Convert.ToString(rws[1]); 
+                        tSenders_name= Convert.ToString(row[0]);
+                        tmailaddress_from = Convert.ToString(row[1]); 
                     }
                 }
             }
@@ -570,7 +570,7 @@ namespace TheDarkOwlLogger
             res = rnd.Next();
             
             string filep;
-            IOException excfilenotfound = new IOException();
+            IOException ioexc = new IOException();
             UnauthorizedAccessException unauthexc = new UnauthorizedAccessException();
             InvalidOperationException invopException = new InvalidOperationException();
             WebException webex = new WebException();
@@ -580,9 +580,9 @@ namespace TheDarkOwlLogger
             // The comparison is by exact type, so subclasses of these exceptions are not matched
             // and get logged. A matched exception is never written to the file. It is shown to the
             // user, except a plain IOException, which is dropped without a word.
-            if (e.GetType() == excfilenotfound.GetType() || e.GetType() == invopException.GetType() || e.GetType() == webex.GetType() || e.GetType() == unauthexc.GetType() || e.GetType() == dirnotfndexc.GetType() || e.GetType() == sockexc.GetType())
+            if (e.GetType() == ioexc.GetType() || e.GetType() == invopException.GetType() || e.GetType() == webex.GetType() || e.GetType() == unauthexc.GetType() || e.GetType() == dirnotfndexc.GetType() || e.GetType() == sockexc.GetType())
             {
-                if (e.GetType() != excfilenotfound.GetType())
+                if (e.GetType() != ioexc.GetType())
                 {
                     MessageBox.Show(e.Message);
                 }
@@ -689,16 +689,16 @@ namespace TheDarkOwlLogger
             res = rnd.Next();
             
             string filep;
-            IOException excfilenotfound = new IOException();
+            IOException ioexc = new IOException();
             UnauthorizedAccessException unauthexc = new UnauthorizedAccessException();
             InvalidOperationException invopException = new InvalidOperationException();
             WebException webex = new WebException();
             DirectoryNotFoundException dirnotfndexc = new DirectoryNotFoundException();
             System.Net.Sockets.SocketException sockexc = new System.Net.Sockets.SocketException();
 
-            if (e.GetType() == excfilenotfound.GetType() || e.GetType() == invopException.GetType() || e.GetType() == webex.GetType() || e.GetType() == unauthexc.GetType() || e.GetType() == dirnotfndexc.GetType() || e.GetType() == sockexc.GetType())
+            if (e.GetType() == ioexc.GetType() || e.GetType() == invopException.GetType() || e.GetType() == webex.GetType() || e.GetType() == unauthexc.GetType() || e.GetType() == dirnotfndexc.GetType() || e.GetType() == sockexc.GetType())
             {
-                if (e.GetType() != excfilenotfound.GetType())
+                if (e.GetType() != ioexc.GetType())
                 {
                     MessageBox.Show(e.Message);
                 }
@@ -1077,7 +1077,7 @@ namespace TheDarkOwlLogger
 
                 FileHandler filehandler = new FileHandler();
                 ArgumentNullException argexc = new ArgumentNullException();
-                IOException excfilenotfound = new IOException();
+                IOException ioexc = new IOException();
                 UnauthorizedAccessException unauthexc = new UnauthorizedAccessException();
                 InvalidOperationException invopException = new InvalidOperationException();
                 WebException webex = new WebException();
@@ -1089,7 +1089,7 @@ namespace TheDarkOwlLogger
                 // Besides the types filtered in TakeTheException2, ArgumentNullException and
                 // NullReferenceException are dropped here as well, and none of these types are
                 // shown to the user. The match is by exact type only.
-                if (e.GetType() == excfilenotfound.GetType() || e.GetType() == invopException.GetType() || e.GetType() == webex.GetType() || e.GetType() == unauthexc.GetType() || e.GetType() == dirnotfndexc.GetType() || e.GetType() == sockexc.GetType() || e.GetType() == argexc.GetType() || e.GetType() == nullexce.GetType())
+                if (e.GetType() == ioexc.GetType() || e.GetType() == invopException.GetType() || e.GetType() == webex.GetType() || e.GetType() == unauthexc.GetType() || e.GetType() == dirnotfndexc.GetType() || e.GetType() == sockexc.GetType() || e.GetType() == argexc.GetType() || e.GetType() == nullexce.GetType())
                 {
                 }
                 else
